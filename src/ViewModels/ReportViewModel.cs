@@ -1,0 +1,9 @@
+namespace ZenneLix.ViewModels
+{
+    /// <summary>
+    /// Holds no state or behaviour yet.
+    /// </summary>
+    public class ReportViewModel
+    {
+    }
+}
