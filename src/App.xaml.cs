@@ -8,5 +8,10 @@ namespace ZenneLix
     /// </summary>
     public partial class App : Application
     {
+        public App()
+        {
+            // PDFsharp 6 takes its fonts from the Windows font folder.
+            PdfSharp.Fonts.GlobalFontSettings.UseWindowsFontsUnderWindows = true;
+        }
     }
 }

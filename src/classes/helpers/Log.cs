@@ -50,7 +50,7 @@ namespace ZenneLix.Classes.helpers
             }
         }
 
-        public static void Event(int auth_user_id, int? client_id, int? checkin_id, int? movement_id, string type, string description, bool is_notification)
+        public static void Event(int? auth_user_id, int? client_id, int? checkin_id, int? movement_id, string type, string description, bool is_notification = false)
         {
             using (MySqlConnection conn = new MySqlConnection(Connection.GetConnectionString()))
             {

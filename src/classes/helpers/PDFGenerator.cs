@@ -2,6 +2,7 @@ using PdfSharp.Drawing;
 using PdfSharp.Drawing.Layout;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
+using XFontStyle = PdfSharp.Drawing.XFontStyleEx;
 using ZenneLix.Classes.General;
 using System;
 using System.Collections.Generic;

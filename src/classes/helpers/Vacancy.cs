@@ -1,5 +1,6 @@
 using MySql.Data.MySqlClient;
 using ZenneLix.Classes.General;
+using ZenneLix.classes.helpers;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+
+namespace ZenneLix.Entity
+{
+    public class movements
+    {
+        public long id { get; set; }
+        public long user_id { get; set; }
+        public long? checkin_id { get; set; }
+        public string type { get; set; }
+        public string description { get; set; }
+        public double amount { get; set; }
+        public DateTime created_at { get; set; }
+        public virtual users users { get; set; }
+    }
+}
