@@ -473,10 +473,7 @@ namespace ZenneLix.Views.Controls
                         servicio = servicioUpdate;
                         servicio.quantity = servicioUpdate.quantity - servicioExist.quantity; // Cantidad nueva menos la que ya existe
                         movement.Add(servicio);
-                    }
-                    else
-                    {
-                        movement.Add(servicioUpdate);
+                        break;
                     }
                 }
             }

@@ -115,6 +115,7 @@ public partial class UserView : UserControl, IComponentConnector
       // The account is filled before validation. A failed check leaves these values on
       // selectedUser while the save is skipped.
       this.selectedUser.password = this.tbPassword.Password.ToString();
+      this.selectedUser.is_active = this.ckIsActive.IsChecked == true;
       // Validation throws on the first failed rule. The catch below shows its message, and Save is
       // never reached.
       this.ValidarUsuario();
