@@ -14,4 +14,7 @@ for _ in $(seq 60); do
     grep -q "Now listening" /tmp/fileserver.log && break
     sleep 0.5
 done
-dotnet test tests/ZenneLix.Tests --no-build --nologo
+dotnet test tests/ZenneLix.Tests --no-build --nologo | tee /tmp/tests.log
+passed=$(grep -oE 'Passed: +[0-9]+' /tmp/tests.log | grep -oE '[0-9]+$')
+failed=$(grep -oE 'Failed: +[0-9]+' /tmp/tests.log | grep -oE '[0-9]+$')
+echo "tests: $passed passed, $failed failed"
