@@ -60,6 +60,9 @@ namespace ZenneLix.Tests
             Assert.All(rooms, r => Assert.Equal("Ocupado", RoomStatus(r)));
             Assert.Equal(500, Checkout.GetCheckinDepositById(stays[0].id));
             Assert.Equal(0, Checkout.GetCheckinDepositById(stays[1].id));
+            Assert.Equal(1200, stays[0].Subtotal);
+            // The deposit is charged once, not per night.
+            Assert.Equal(500, Service.SearchByReservationId(stays[0]).Single(s => s.name == "Depósito").subtotal);
         }
 
         [Fact]
