@@ -110,7 +110,7 @@ namespace ZenneLix.Tests
         [Fact]
         public void CheckOutEndsTheStayAndTheReportFindsItFinished()
         {
-            Client client = Db.NewClient();
+            Client client = Db.NewClient("IMSS-31");
             Room room = Db.NewRooms(1)[0];
             Save("Pagado", Today.AddDays(-1), Today, client, room);
 
@@ -118,6 +118,7 @@ namespace ZenneLix.Tests
             Assert.Contains(Checkout.GetActiveCheckIns(), c => c.CheckInId == leaving.CheckInId);
             Assert.Equal(int.Parse(room.room_number), leaving.RoomNumber);
             Assert.Equal(client.name, leaving.ClientName);
+            Assert.Equal("IMSS-31", leaving.Matricula);
 
             leaving.Notes = $"{leaving.Notes}, revisión de salida por Revisor.";
             leaving.UpdateStatus();

@@ -316,10 +316,8 @@ namespace ZenneLix.Views.Controls
                 }
             }
 
-            // Only checks the nightly refund when more than one night remains, while saving logs
-            // it when DaysDiff > 0, so a one-night early departure skips the cap and the empty
-            // check.
-            if (DaysDiff > 1)
+            // Checks the nightly refund whenever nights remain, as saving logs it when DaysDiff > 0.
+            if (DaysDiff > 0)
             {
                 if (tbMontoRegresar.Text == "" || tbMontoRegresar.Text.Length < 1)
                 {

@@ -114,7 +114,7 @@ namespace ZenneLix.Views.Controls
         private void bnSalidaServicio_Click(object sender, RoutedEventArgs e)
         {
             ShowServiceForm();
-            lbEntregaTitle.Content = "Registrar entrega: " + SelectedCIService.ServiceName;
+            lbEntregaTitle.Content = "Registrar entrega: " + SelectedCIService?.ServiceName;
         }
 
         private void bnGuardarSalida_Click(object sender, RoutedEventArgs e)
@@ -376,10 +376,11 @@ namespace ZenneLix.Views.Controls
 
         private void dagCheckouts_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Cancelled departures stay in the grid but do not open the checkout screen.
-            if (((DashboardSalidas)dagCheckouts.SelectedItem).Status != "Cancelado")
+            // Cancelled departures stay in the grid but do not open the checkout screen; a refresh
+            // clears the selection and leaves no item.
+            if (dagCheckouts.SelectedItem is DashboardSalidas salida && salida.Status != "Cancelado")
             {
-                parentContext.DataContext = new CheckOutView(((DashboardSalidas)dagCheckouts.SelectedItem).ClientName);
+                parentContext.DataContext = new CheckOutView(salida.ClientName);
             }
         }
 

@@ -78,7 +78,6 @@ namespace ZenneLix.Classes.General
                     inCheckout.ReservationNotes = row["ReservationNotes"].ToString();
                     inCheckout.Status = row["Status"].ToString();
                     inCheckout.Notes = row["CheckInNotes"].ToString();
-                    // Only this list fills Matricula; rows from GetTodayCheckOuts leave it null.
                     inCheckout.Matricula = row["matricula"].ToString();
                     Checkouts.Add(inCheckout);
                 }
@@ -91,8 +90,7 @@ namespace ZenneLix.Classes.General
         }
 
         /// <summary>
-        /// Same mapping as GetActiveCheckIns, but from the procedure for today's departures, and
-        /// without the matricula column.
+        /// Same mapping as GetActiveCheckIns, but from the procedure for today's departures.
         /// </summary>
         public static List<Checkout> GetTodayCheckOuts()
         {
@@ -126,7 +124,7 @@ namespace ZenneLix.Classes.General
                     inCheckout.ReservationNotes = row["ReservationNotes"].ToString();
                     inCheckout.Status = row["Status"].ToString();
                     inCheckout.Notes = row["CheckInNotes"].ToString();
-
+                    inCheckout.Matricula = row["matricula"].ToString();
                     Checkouts.Add(inCheckout);
                 }
 
