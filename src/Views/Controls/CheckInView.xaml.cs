@@ -237,6 +237,11 @@ namespace ZenneLix.Views.Controls
                 checkins = new ObservableCollection<Checkin>();
                 bnReservar.Visibility = Visibility.Visible;
             }
+            // Rows added before Regresar and not saved yet are shown again.
+            foreach (Checkin item in checkinsToDb)
+            {
+                checkins.Add(item);
+            }
             calcularTotal();
         }
 
@@ -490,6 +495,7 @@ namespace ZenneLix.Views.Controls
             checkinsFromNow = Checkin.GetCheckInsFromNow();
             dagCheckins.ItemsSource = todayCheckins;
             checkins = null;
+            cuartoEditado = false;
             checkinsToDb = new ObservableCollection<Checkin>();
             lbStatus.Content = dagCheckins.Items.Count.ToString() + " Checkins hoy";
             rbCheckinHoy.IsChecked = true;
@@ -499,6 +505,8 @@ namespace ZenneLix.Views.Controls
             rowBuscarCte.Height = new GridLength(40, GridUnitType.Pixel);
             habilitarFormulario(false);
             rowHabitacion.Height = new GridLength(0, GridUnitType.Pixel);
+            // A new folio starts with no exit date; its rooms load once both dates are chosen.
+            fechaSalida.SelectedDate = null;
             fechaEntrada.SelectedDate = DateTime.Today;
             bloquearFecha(defaultFecha);
             bnEditarCte.Visibility = Visibility.Hidden;
@@ -794,7 +802,10 @@ namespace ZenneLix.Views.Controls
 
         private void fechaSalida_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
         {
-            bloquearFecha(fechaSalidaSet);
+            if (fechaSalida.SelectedDate != null)
+            {
+                bloquearFecha(fechaSalidaSet);
+            }
             if (fechaEntrada.SelectedDate != null && fechaSalida.SelectedDate != null)
             {
                 cuartos = Room.GetAllAvailable(fechaEntrada.SelectedDate, fechaSalida.SelectedDate);
@@ -861,6 +872,8 @@ namespace ZenneLix.Views.Controls
             }
             dagHabitaciones.ItemsSource = checkins;
             btnEliminarCheckin.Visibility = Visibility.Hidden;
+            // The grid is reloaded with no row selected, so no room is being edited.
+            cuartoEditado = false;
             // With no rooms left, the folio can again be chosen as courtesy or not.
             if (checkins.Count < 1)
             {
@@ -940,26 +953,27 @@ namespace ZenneLix.Views.Controls
                             statusPagado(checkinsToDb);
                             folio = Checkin.Save(checkinsToDb, txbNotasCheckin.Text);
                         }
+                        for (int i = 0; i < cuartosCambiados.Count; i++)
+                        {
+                            // Free every room swapped out during this session, whatever the
+                            // difference. The list is then emptied so the rooms are not released
+                            // twice.
+                            Room.UpdateStatus(cuartosCambiados[i], "Disponible");
+                        }
+                        cuartosCambiados = new List<int>();
                         if (diferenciaCosto != 0)
                         {
                             // The sign of diferenciaCosto picks the direction: above zero is a
-                            // refund, below zero is an extra charge. Only the absolute amount is
-                            // logged and printed.
+                            // refund, logged as a negative movement, below zero is an extra
+                            // charge. The receipt prints the absolute amount.
                             string opcion = (diferenciaCosto > 0) ? "Devolución" : "Cobro";
                             bool resta = (diferenciaCosto > 0) ? true : false;
                             string description = opcion + " por cambio de habitación";
-                            Log.Movement(MainWindow.AuthUser.id, checkins[0].id, opcion, description, Math.Abs(diferenciaCosto));
+                            Log.Movement(MainWindow.AuthUser.id, checkins[0].id, opcion, description, -diferenciaCosto);
                             Log.Event(MainWindow.AuthUser.id, selectedClient.id, checkins[0].id, null, opcion, "Cambio de habitación", true);
                             PDFGenerator.CrearReciboDevolucionCobro(selectedClient, Math.Abs(diferenciaCosto), resta, "Ajuste por cambio de habitación");
                             diferenciaCosto = 0;
-                            for (int i = 0; i < cuartosCambiados.Count; i++)
-                            {
-                                // Free every room swapped out during this session and mark every
-                                // room still on the folio as occupied. The list is then emptied so
-                                // the rooms are not released twice.
-                                Room.UpdateStatus(cuartosCambiados[i], "Disponible");
-                            }
-                            cuartosCambiados = new List<int>();
+                            // Mark every room still on the folio as occupied.
                             for (int i = 0; i < checkins.Count; i++)
                             {
                                 Room.UpdateStatus(checkins[i].room.id, "Ocupado");
@@ -1312,8 +1326,12 @@ namespace ZenneLix.Views.Controls
             checkins[selectedCheckinIndex].cost = cost;
             // Positive means the new room is cheaper and the guest gets money back. For example, a
             // previous subtotal of 1200 and a new one of 900 adds +300, which later prints as a
-            // "Devolución". It accumulates over several room changes until payment resets it.
-            diferenciaCosto += costoPrevio - checkins[selectedCheckinIndex].Subtotal;
+            // "Devolución". It accumulates over several room changes until payment resets it. Only a
+            // row already paid has a difference; an unpaid one is charged its new price in full.
+            if (checkins[selectedCheckinIndex].status == "Pagado" || checkins[selectedCheckinIndex].status == "Reservado Pagado")
+            {
+                diferenciaCosto += costoPrevio - checkins[selectedCheckinIndex].Subtotal;
+            }
             updateCheckins.Add(checkins[selectedCheckinIndex]);
             dagHabitaciones.ItemsSource = checkins;
             calcularTotal();
