@@ -29,7 +29,7 @@ CREATE TABLE clients (
     id INT AUTO_INCREMENT PRIMARY KEY,
     name VARCHAR(150) NOT NULL,
     matricula VARCHAR(30),
-    enrollment VARCHAR(30),
+    enrollment VARCHAR(80),
     email VARCHAR(100),
     phone VARCHAR(30),
     address VARCHAR(200),

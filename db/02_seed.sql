@@ -2,8 +2,8 @@
 -- admin / admin; the password column holds the SHA-256 of the password, as Encrypt.GetSHA256 makes it.
 
 INSERT INTO users (username, name, email, phone, role, password, is_active) VALUES
-('admin', 'Administrador', 'admin@hotel.local', '', 'Administrador', '8c6976e5b5410415bde908bd4dee15dfb167a9c873fc4bb8a81f6f2ab448a918', 1),
-('revisor', 'Revisor', 'revisor@hotel.local', '', 'Revisor', 'd585bbba3e6e3ac44671ea49761694edefb582c65a271909a2ddfdb7324ccac1', 1);
+('admin', 'Administrador', 'admin@hotel.local', '5550000001', 'Administrador', '8c6976e5b5410415bde908bd4dee15dfb167a9c873fc4bb8a81f6f2ab448a918', 1),
+('revisor', 'Revisor', 'revisor@hotel.local', '5550000002', 'Revisor', 'd585bbba3e6e3ac44671ea49761694edefb582c65a271909a2ddfdb7324ccac1', 1);
 
 INSERT INTO settings (field_name, field_description, value, default_value) VALUES
 ('HOTEL_HEADER', 'Encabezado de los documentos impresos', 'Hotel\r\nAvenida Principal 100, Centro\r\nTel. 000 000 0000', 'Hotel'),

@@ -89,7 +89,7 @@ BEGIN
     FROM clients WHERE id = _id;
 END$$
 
-CREATE PROCEDURE client_insert(IN _name VARCHAR(150), IN _matricula VARCHAR(30), IN _enrollment VARCHAR(30),
+CREATE PROCEDURE client_insert(IN _name VARCHAR(150), IN _matricula VARCHAR(30), IN _enrollment VARCHAR(80),
     IN _email VARCHAR(100), IN _phone VARCHAR(30), IN _address VARCHAR(200), IN _city VARCHAR(100),
     IN _postal_code VARCHAR(10), IN _notes TEXT, IN _is_blacklisted TINYINT)
 BEGIN
@@ -98,7 +98,7 @@ BEGIN
     SELECT LAST_INSERT_ID() AS id;
 END$$
 
-CREATE PROCEDURE client_update(IN _id INT, IN _name VARCHAR(150), IN _matricula VARCHAR(30), IN _enrollment VARCHAR(30),
+CREATE PROCEDURE client_update(IN _id INT, IN _name VARCHAR(150), IN _matricula VARCHAR(30), IN _enrollment VARCHAR(80),
     IN _email VARCHAR(100), IN _phone VARCHAR(30), IN _address VARCHAR(200), IN _city VARCHAR(100),
     IN _postal_code VARCHAR(10), IN _notes TEXT, IN _is_blacklisted TINYINT)
 BEGIN

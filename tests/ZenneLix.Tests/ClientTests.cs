@@ -9,7 +9,9 @@ namespace ZenneLix.Tests
         [Fact]
         public void ClientIsCreatedEditedFoundAndDeleted()
         {
-            Client client = Db.NewClient("IMSS-1");
+            // The screen accepts an adscripción of up to 80 characters.
+            string adscripcion = new string('A', 80);
+            Client client = Db.NewClient("IMSS-1", adscripcion);
             Assert.NotEqual(0, client.id);
 
             client.city = "Monterrey";
@@ -22,6 +24,7 @@ namespace ZenneLix.Tests
             Assert.Equal("IMSS", found.client_type);
             Assert.Equal(client.id, ClientSearch.ByName("IMSS-1").Single(c => c.id == client.id).id);
             Assert.Equal(client.name, Client.SearchById(client.id).name);
+            Assert.Equal(adscripcion, Client.SearchById(client.id).enrollment);
             Assert.Contains(Client.GetAllActive(), c => c.id == client.id);
 
             client.Delete();

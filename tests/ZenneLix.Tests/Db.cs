@@ -20,13 +20,13 @@ namespace ZenneLix.Tests
             return prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
-        public static Client NewClient(string matricula = "")
+        public static Client NewClient(string matricula = "", string enrollment = "")
         {
             var client = new Client
             {
                 name = Unique("Cliente "),
                 matricula = matricula,
-                enrollment = "",
+                enrollment = enrollment,
                 email = "cliente@correo.mx",
                 phone = "5550000000",
                 address = "Calle 1",

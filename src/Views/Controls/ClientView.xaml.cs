@@ -70,10 +70,7 @@ namespace ZenneLix.Views.Controls
 
                 if (this.selectedClient.isImss)
                 {
-                    lblMatricula.Visibility = Visibility.Visible;
-                    tbMatricula.Visibility = Visibility.Visible;
-                    lblAdscripcion.Visibility = Visibility.Visible;
-                    tbEnrollment.Visibility = Visibility.Visible;
+                    this.showImssFields();
                 }
                 else
                 {
@@ -125,6 +122,7 @@ namespace ZenneLix.Views.Controls
             // selectedClient ends up as whatever row the search grid holds.
             selectedClient = (Client)this.dagClientSearch.SelectedItem;
             this.DataContext = this.selectedClient;
+            this.showClientType();
             // Here the membership row height comes from whether the matricula textbox shows text
             // after the DataContext switch. It does not come from isImss, as it does for the main
             // grid.
@@ -164,6 +162,7 @@ namespace ZenneLix.Views.Controls
                 tbBuscar.Text = selectedClient.name;
 
                 this.DataContext = this.selectedClient;
+                this.showClientType();
                 this.rowMatricula.Height = new GridLength(string.IsNullOrEmpty(this.tbMatricula.Text) ? 0 : 40, GridUnitType.Pixel);
                 this.boClientSearch.Visibility = Visibility.Collapsed;
                 this.enableForm(false);
@@ -265,7 +264,7 @@ namespace ZenneLix.Views.Controls
             if ((sender as RadioButton).Name == "rbIsImss")
             {
                 this.rowMatricula.Height = new GridLength(40, GridUnitType.Pixel);
-                this.bnTarjeton.Visibility = Visibility.Visible;
+                this.showImssFields();
                 this.tbMatricula.Focus();
             }
             else
@@ -426,8 +425,10 @@ namespace ZenneLix.Views.Controls
             {
                 this.ValidarCliente();
                 this.selectedClient.name = this.tbName.Text;
-                this.selectedClient.matricula = this.tbMatricula.Text;
-                this.selectedClient.enrollment = this.tbEnrollment.Text;
+                // A tourist is saved with no matrícula and no adscripción, as isImss reads the
+                // matrícula.
+                this.selectedClient.matricula = this.rbIsImss.IsChecked == true ? this.tbMatricula.Text : "";
+                this.selectedClient.enrollment = this.rbIsImss.IsChecked == true ? this.tbEnrollment.Text : "";
                 this.selectedClient.email = this.tbEmail.Text;
                 this.selectedClient.phone = this.tbPhone.Text;
                 this.selectedClient.address = this.tbAddress.Text;
@@ -519,6 +520,30 @@ namespace ZenneLix.Views.Controls
             this.dagClientes.IsEnabled = !toggle;
         }
 
+        /// <summary>
+        /// Shows the matrícula and adscripción fields and the Tarjetón button, which a tourist
+        /// hides.
+        /// </summary>
+        private void showImssFields()
+        {
+            lblMatricula.Visibility = tbMatricula.Visibility = lblAdscripcion.Visibility = tbEnrollment.Visibility =
+                bnTarjeton.Visibility = Visibility.Visible;
+        }
+
+        /// <summary>
+        /// Sets the client type options from isImss, as the list's selection does, and shows the
+        /// IMSS fields for an IMSS client.
+        /// </summary>
+        private void showClientType()
+        {
+            rbIsImss.IsChecked = this.selectedClient.isImss;
+            rbIsTurista.IsChecked = !this.selectedClient.isImss;
+            if (this.selectedClient.isImss)
+            {
+                this.showImssFields();
+            }
+        }
+
         public void resetForm()
         {
             this.rbIsImss.IsChecked = true;
@@ -537,6 +562,7 @@ namespace ZenneLix.Views.Controls
             this.ckBlacklisted.IsChecked = false;
 
             this.rowMatricula.Height = new GridLength(40, GridUnitType.Pixel);
+            this.showImssFields();
             this.bnEditar.IsEnabled = false;
             this.bnGuardar.IsEnabled = false;
             this.bnEliminar.IsEnabled = false;

@@ -136,9 +136,9 @@ namespace ZenneLix.Views.Controls
             // Uses the single-date overload for today, not the from/to range used by Actualizar.
             movements = Movement.GetWithDate(DateTime.Today.Date);
             filteredMovements = movements;
-            // The balance label is not refreshed here. Only the constructor and Actualizar set it.
             dagMovimientos.ItemsSource = movements;
             lbStatus.Content = dagMovimientos.Items.Count.ToString() + " movimientos";
+            lbSaldo.Content = $"$ {movements.Sum(m => m.amount):N}";
             tbCantidad.Text = "0";
             rowAjuste.Height = new GridLength(0, GridUnitType.Pixel);
             cbUser.SelectedIndex = 0;

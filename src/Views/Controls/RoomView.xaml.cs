@@ -194,13 +194,12 @@ namespace ZenneLix.Views.Controls
         public void resetForm()
         {
             flagNew = false;
-            // Reloading from Room.GetAll discards any edits left in memory after a failed save and
-            // rebuilds the type list from the rooms that exist.
+            // Reloading from Room.GetAll discards any edits left in memory after a failed save.
             listRooms = Room.GetAll();
             dagCuartos.ItemsSource = listRooms;
-            // The types come only from existing rooms, so a type that no room uses yet cannot be
-            // chosen.
-            var services = listRooms.Select(p => p.service.name).Distinct().ToList();
+            // The types are the room-type services, as check-in lists them, so a type that no room
+            // uses yet can get its first room.
+            var services = Service.SearchByType("Cuarto").Select(p => p.name).ToList();
             cbTipo.ItemsSource = services;
             cbTipo.SelectedIndex = -1;
 

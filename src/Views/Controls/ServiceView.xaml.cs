@@ -138,9 +138,21 @@ namespace ZenneLix.Views.Controls
         {
             try
             {
-                // The combo item itself is filled in and added to the lists, so adding the same
-                // service again affects the same object.
-                Service selectedService = (Service)cbTipoServicio.SelectedItem;
+                // Each addition gets a Service of its own with the catalogue entry's fields, so
+                // adding the same service again merges two rows instead of one object with itself.
+                Service entry = (Service)cbTipoServicio.SelectedItem;
+                Service selectedService = new Service
+                {
+                    id = entry.id,
+                    name = entry.name,
+                    type = entry.type,
+                    notes = entry.notes,
+                    cost_imss = entry.cost_imss,
+                    cost_tourist = entry.cost_tourist,
+                    cost_courtesy = entry.cost_courtesy,
+                    is_active = entry.is_active,
+                    updated_at = entry.updated_at
+                };
 
                 if (txtBoxCantidad.Text.Length > 0)
                 {

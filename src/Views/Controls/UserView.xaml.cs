@@ -65,6 +65,7 @@ public partial class UserView : UserControl, IComponentConnector
   {
     this.selectedUser = (User) this.dagUserSearch.SelectedItem;
     this.DataContext = (object) this.selectedUser;
+    this.cbTipo.Text = this.selectedUser.role;
     this.ckIsActive.IsChecked = new bool?(this.selectedUser.is_active);
     this.bnNuevo.Visibility = Visibility.Hidden;
     this.bnEditar.Visibility = Visibility.Visible;
