@@ -497,6 +497,8 @@ namespace ZenneLix.Views.Controls
             checkins = null;
             cuartoEditado = false;
             checkinsToDb = new ObservableCollection<Checkin>();
+            cuartosCambiados = new List<int>();
+            diferenciaCosto = 0;
             lbStatus.Content = dagCheckins.Items.Count.ToString() + " Checkins hoy";
             rbCheckinHoy.IsChecked = true;
             rbCheckinTodos.IsChecked = false;
@@ -1326,7 +1328,7 @@ namespace ZenneLix.Views.Controls
             checkins[selectedCheckinIndex].cost = cost;
             // Positive means the new room is cheaper and the guest gets money back. For example, a
             // previous subtotal of 1200 and a new one of 900 adds +300, which later prints as a
-            // "Devolución". It accumulates over several room changes until payment resets it. Only a
+            // "Devolución". It accumulates over several room changes until payment or ResetForm clears it. Only a
             // row already paid has a difference; an unpaid one is charged its new price in full.
             if (checkins[selectedCheckinIndex].status == "Pagado" || checkins[selectedCheckinIndex].status == "Reservado Pagado")
             {
