@@ -1,5 +1,6 @@
 -- The plainest data that lets every screen work on a new database. The administrator logs in as
--- admin / admin; the password column holds the SHA-256 of the password, as Encrypt.GetSHA256 makes it.
+-- admin / admin; the password column holds the SHA-256 of the password, as Encrypt.GetSHA256 makes it,
+-- which the login still accepts until the password is changed and stored salted (Encrypt.HashPassword).
 
 INSERT INTO users (username, name, email, phone, role, password, is_active) VALUES
 ('admin', 'Administrador', 'admin@hotel.local', '5550000001', 'Administrador', '8c6976e5b5410415bde908bd4dee15dfb167a9c873fc4bb8a81f6f2ab448a918', 1),

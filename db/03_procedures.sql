@@ -21,7 +21,7 @@ BEGIN
 END$$
 
 CREATE PROCEDURE user_insert(IN _username VARCHAR(50), IN _name VARCHAR(100), IN _email VARCHAR(100),
-    IN _phone VARCHAR(30), IN _role VARCHAR(30), IN _password CHAR(64), IN _is_active TINYINT)
+    IN _phone VARCHAR(30), IN _role VARCHAR(30), IN _password VARCHAR(128), IN _is_active TINYINT)
 BEGIN
     INSERT INTO users (username, name, email, phone, role, password, is_active)
     VALUES (_username, _name, _email, _phone, _role, _password, _is_active);
@@ -36,7 +36,7 @@ BEGIN
 END$$
 
 CREATE PROCEDURE user_update_password(IN _id INT, IN _username VARCHAR(50), IN _name VARCHAR(100), IN _email VARCHAR(100),
-    IN _phone VARCHAR(30), IN _role VARCHAR(30), IN _password CHAR(64), IN _is_active TINYINT)
+    IN _phone VARCHAR(30), IN _role VARCHAR(30), IN _password VARCHAR(128), IN _is_active TINYINT)
 BEGIN
     UPDATE users SET username = _username, name = _name, email = _email, phone = _phone, role = _role,
         password = _password, is_active = _is_active

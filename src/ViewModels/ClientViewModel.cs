@@ -107,8 +107,6 @@ namespace ZenneLix.ViewModels
             {
                 using (DBContext _ctx = new DBContext())
                 {
-                    // is_active, created_at and updated_at are not copied, so an update writes
-                    // their defaults over the stored values.
                     clients _client = new clients()
                     {
                         id = cliente.id,
@@ -121,7 +119,10 @@ namespace ZenneLix.ViewModels
                         city = cliente.city,
                         postal_code = cliente.postal_code,
                         notes = cliente.notes,
-                        is_blacklisted = cliente.is_blacklisted
+                        is_blacklisted = cliente.is_blacklisted,
+                        is_active = cliente.is_active,
+                        created_at = cliente.created_at,
+                        updated_at = cliente.updated_at
                     };
                     // An id of 0 means a new row; any other id is treated as existing and every
                     // mapped column is overwritten.

@@ -25,7 +25,7 @@ namespace ZenneLix.Views
                 ValidarCampos();
                 
                 string username = txtUsername.Text;
-                string hasedPassword = Encrypt.GetSHA256(txtPassword.Password.ToString());
+                string password = txtPassword.Password.ToString();
                 using (new WaitCursor())
                 {
                     using (MySqlConnection con = new MySqlConnection(Connection.GetConnectionString()))
@@ -46,7 +46,7 @@ namespace ZenneLix.Views
                                 role = ds.Tables[0].Rows[0]["role"].ToString(),
                                 password = ds.Tables[0].Rows[0]["password"].ToString()
                             };
-                            if (user.password == hasedPassword)
+                            if (Encrypt.VerifyPassword(password, user.password))
                             {
                                 User.AuthUser = user;
                                 MainWindow main = new MainWindow();

@@ -64,7 +64,7 @@ namespace ZenneLix.Views
         
         private void Window_Activated(object sender, EventArgs e)
         {
-            sbiNotificaciones.Content = string.Format("{0} notificacion(es).", NotificationConut);
+            sbiNotificaciones.Content = NotificationConut > 0 ? string.Format("{0} notificacion(es).", NotificationConut) : "";
         }
         
         private void bnMenu_Click(object sender, RoutedEventArgs e)

@@ -30,8 +30,8 @@ namespace ZenneLix.Tests
         {
             DataRow row = LoginRow("admin");
             Assert.Equal("Administrador", row["role"].ToString());
-            Assert.Equal(Encrypt.GetSHA256("admin"), row["password"].ToString());
-            Assert.NotEqual(Encrypt.GetSHA256("Admin"), row["password"].ToString());
+            Assert.True(Encrypt.VerifyPassword("admin", row["password"].ToString()));
+            Assert.False(Encrypt.VerifyPassword("Admin", row["password"].ToString()));
         }
 
         [Fact]
@@ -40,7 +40,14 @@ namespace ZenneLix.Tests
             string username = Db.Unique("usuario");
             var user = new User { username = username, name = "Nuevo " + username, email = "u@hotel.mx", phone = "1", role = "Recepcionista", password = "secreta", is_active = true };
             user.Save();
-            Assert.Equal(Encrypt.GetSHA256("secreta"), LoginRow(username)["password"].ToString());
+            string stored = LoginRow(username)["password"].ToString();
+            Assert.True(Encrypt.VerifyPassword("secreta", stored));
+            // Stored salted: not the plain SHA-256, and another account with the same password
+            // gets another hash.
+            Assert.NotEqual(Encrypt.GetSHA256("secreta"), stored);
+            string other = Db.Unique("usuario");
+            new User { username = other, name = other, email = "", phone = "", role = "Recepcionista", password = "secreta", is_active = true }.Save();
+            Assert.NotEqual(stored, LoginRow(other)["password"].ToString());
 
             // The screen saves an edit with an empty password box, which keeps the password.
             User found = User.SearchByName(username).Single();
@@ -48,11 +55,14 @@ namespace ZenneLix.Tests
             found.password = "";
             found.Save();
             Assert.Equal("Editado " + username, User.GetAll().Single(u => u.username == username).name);
-            Assert.Equal(Encrypt.GetSHA256("secreta"), LoginRow(username)["password"].ToString());
+            Assert.True(Encrypt.VerifyPassword("secreta", LoginRow(username)["password"].ToString()));
 
-            found.password = "otra123";
+            // Accented letters count: "contraseña" does not also let "contraseÑa" in.
+            found.password = "contraseña";
             found.Save();
-            Assert.Equal(Encrypt.GetSHA256("otra123"), LoginRow(username)["password"].ToString());
+            stored = LoginRow(username)["password"].ToString();
+            Assert.True(Encrypt.VerifyPassword("contraseña", stored));
+            Assert.False(Encrypt.VerifyPassword("contraseÑa", stored));
 
             Log.Event(found.id, null, null, null, "Prueba", "Historial del usuario");
             found.Delete();

@@ -96,6 +96,7 @@ namespace ZenneLix.Views.Controls
                 this.bnEditar.IsEnabled = false;
                 this.bnGuardar.IsEnabled = false;
                 this.stpAdjuntar.Visibility = Visibility.Hidden;
+                return;
             }
 
             // Attachments are loaded from the selected client each time the selection changes. The
@@ -295,7 +296,7 @@ namespace ZenneLix.Views.Controls
                 System.Windows.Forms.MessageBoxButtons.YesNo);
                 // Yes deletes the stored file and then goes on to pick a replacement. No stops
                 // without touching anything. If the server delete throws, the error is shown and
-                // the flow still goes on to the file dialog.
+                // nothing is uploaded.
                 if(result == DialogResult.Yes)
                 {
                     try
@@ -307,6 +308,7 @@ namespace ZenneLix.Views.Controls
                     catch(Exception D)
                     {
                         System.Windows.Forms.MessageBox.Show("Error al eliminar archivo en el servidor");
+                        return;
                     }
                     
                 }
@@ -378,6 +380,7 @@ namespace ZenneLix.Views.Controls
                     catch(Exception D)
                     {
                         System.Windows.Forms.MessageBox.Show("Error al eliminar archivo en el servidor");
+                        return;
                     }
                 }
                 else if (result == DialogResult.No)

@@ -112,14 +112,19 @@ namespace ZenneLix.Views.Controls
             // sets it and Editar clears it.
             if (!flagNew)
             {
+                // An empty or oversized capacity is refused before the bound room is changed.
+                if (!int.TryParse(tbCapacidad.Text, out int capacity))
+                {
+                    MessageBox.Show("Hubo un error, verifica los datos ingresados e intenta de nuevo", "Atención",
+                        MessageBoxButton.OK, MessageBoxImage.Error);
+                    return;
+                }
                 // These assignments change the object bound to the grid before Update runs, so the
                 // edited values stay in memory even when saving fails.
                 selectedRoom.service.name = cbTipo.SelectedValue.ToString();
                 selectedRoom.room_number = tbHabitacion.Text;
                 selectedRoom.floor = tbPiso.Text;
-                // An empty or oversized capacity makes int.Parse throw here; only the new-room
-                // branch catches that.
-                selectedRoom.capacity = int.Parse(tbCapacidad.Text);
+                selectedRoom.capacity = capacity;
                 selectedRoom.is_active = Convert.ToBoolean(ckIsActive.IsChecked);
 
                 if (selectedRoom.Update())

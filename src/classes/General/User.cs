@@ -56,7 +56,7 @@ namespace ZenneLix.Classes.General
                 cmd.Parameters.AddWithValue("_email", this.email);
                 cmd.Parameters.AddWithValue("_phone", this.phone);
                 cmd.Parameters.AddWithValue("_role", this.role);
-                cmd.Parameters.AddWithValue("_password", Encrypt.GetSHA256(this.password));
+                cmd.Parameters.AddWithValue("_password", Encrypt.HashPassword(this.password));
                 cmd.Parameters.AddWithValue("_is_active", this.is_active);
                 cmd.ExecuteNonQuery();
 
@@ -81,7 +81,7 @@ namespace ZenneLix.Classes.General
                 cmd.Parameters.AddWithValue("_email", this.email);
                 cmd.Parameters.AddWithValue("_phone", this.phone);
                 cmd.Parameters.AddWithValue("_role", this.role);
-                cmd.Parameters.AddWithValue("_password", Encrypt.GetSHA256(this.password));
+                cmd.Parameters.AddWithValue("_password", Encrypt.HashPassword(this.password));
                 cmd.Parameters.AddWithValue("_is_active", this.is_active);
                 cmd.ExecuteNonQuery();
 

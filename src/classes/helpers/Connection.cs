@@ -14,6 +14,12 @@ namespace ZenneLix.classes.helpers
         public static string database = lector.ReadLine();
         public static string user = lector.ReadLine();
         public static string password = lector.ReadLine();
+
+        static Connection()
+        {
+            lector.Close();
+        }
+
         public static string GetConnectionString()
         {
             return "server=" + Connection.server + ";port=" + Connection.port + ";database=" + Connection.database + ";uid=" + Connection.user + ";pwd=" + Connection.password + ";";

@@ -49,6 +49,7 @@ namespace ZenneLix.Classes.helpers
             
             XImage image = XImage.FromFile("Assets/img/logo-obnerex-bn.png");
             gfx.DrawImage(image, 40, 20, 80, 80);
+            image.Dispose();
             InsertarTitulos(encabezados, gfx, page);
 
             InsertarFolio(folio.ToString(), createdAt, gfx, page);
@@ -165,6 +166,7 @@ namespace ZenneLix.Classes.helpers
 
             XImage image = XImage.FromFile("Assets/img/logo-obnerex-bn.png");
             gfx.DrawImage(image, 40, 20, 80, 80);
+            image.Dispose();
             InsertarTitulos(encabezados, gfx, page);
 
             InsertarFolio(folio.ToString(), createdAt, gfx, page);
@@ -263,6 +265,7 @@ namespace ZenneLix.Classes.helpers
 
             XImage image = XImage.FromFile("Assets/img/logo-obnerex-bn.png");
             gfx.DrawImage(image, 40, 20, 80, 80);
+            image.Dispose();
             InsertarTitulos(encabezados, gfx, page);
 
             InsertarFolio(folio.ToString(), createdAt, gfx, page);
@@ -373,6 +376,7 @@ namespace ZenneLix.Classes.helpers
 
             XImage image = XImage.FromFile("Assets/img/logo-obnerex-bn.png");
             gfx.DrawImage(image, 40, 20, 80, 80);
+            image.Dispose();
             InsertarTitulos(encabezados, gfx, page);
 
             InsertarFolio(folio.ToString(), DateTime.Now, gfx, page);
@@ -1015,6 +1019,7 @@ namespace ZenneLix.Classes.helpers
 
             XImage image = XImage.FromFile("Assets/img/logo-obnerex-bn.png");
             gfx.DrawImage(image, 40, 20, 80, 80);
+            image.Dispose();
             InsertarTitulos(encabezados, gfx, page);
 
             InsertarFolio(folio, DateTime.Now, gfx, page);
@@ -1045,6 +1050,7 @@ namespace ZenneLix.Classes.helpers
 
             XImage image = XImage.FromFile("Assets/img/logo-obnerex-bn.png");
             gfx.DrawImage(image, 40, 20, 80, 80);
+            image.Dispose();
             InsertarTitulos(encabezados, gfx, page);
 
             InsertarFolio(folio, DateTime.Now, gfx, page);
@@ -1115,6 +1121,7 @@ namespace ZenneLix.Classes.helpers
 
                 XImage image = XImage.FromFile("Assets/img/logo-obnerex-bn.png");
                 gfx.DrawImage(image, 40, 20, 80, 80);
+                image.Dispose();
                 InsertarTitulos(encabezados, gfx, page);
 
                 InsertarFolio(folio, DateTime.Now, gfx, page);
@@ -1342,12 +1349,14 @@ namespace ZenneLix.Classes.helpers
 
             XImage imagenCarro = XImage.FromFile("Assets/img/esquema-carros.jpg");
             gfx.DrawImage(imagenCarro, 50, 120, 500, 400);
+            imagenCarro.Dispose();
 
             InsertarFormularioValet(gfx, page, nombre, numCuarto);
 
             // The logo is reused at 64 points for the lower block. It overlaps the area used by
             // InsertarTituloValet only to its left.
             gfx.DrawImage(image, 20, 700, 64, 64);
+            image.Dispose();
             InsertarTituloValet(gfx, page);
             InsertarSegundoFormulario(gfx, page, numCuarto);
         }
@@ -1480,6 +1489,7 @@ namespace ZenneLix.Classes.helpers
             
             XImage image = XImage.FromFile("Assets/img/logo-obnerex-bn.png");
             gfx.DrawImage(image, 40, 20, 80, 80);
+            image.Dispose();
             InsertarTitulos(encabezados, gfx, page);
 
             InsertarFolio(checkout.ReservationId.ToString(), DateTime.Now, gfx, page);
@@ -1545,6 +1555,7 @@ namespace ZenneLix.Classes.helpers
             
             XImage image = XImage.FromFile("Assets/img/logo-obnerex-bn.png");
             gfx.DrawImage(image, 40, 20, 80, 80);
+            image.Dispose();
             InsertarTitulos(encabezados, gfx, page);
 
             InsertarFolio(checkout.ReservationId.ToString(), DateTime.Now, gfx, page);
@@ -1709,6 +1720,7 @@ namespace ZenneLix.Classes.helpers
 
             XImage image = XImage.FromFile("Assets/img/logo-obnerex-bn.png");
             gfx.DrawImage(image, 40, 20, 80, 80);
+            image.Dispose();
             InsertarTitulos(encabezados, gfx, page);
 
             InsertarFolio(checkins[0].reservation.id.ToString(), DateTime.Now, gfx, page);
@@ -1836,6 +1848,7 @@ namespace ZenneLix.Classes.helpers
             
             XImage image = XImage.FromFile("Assets/img/logo-obnerex-bn.png");
             gfx.DrawImage(image, 40, 20, 80, 80);
+            image.Dispose();
             InsertarTitulos(encabezados, gfx, page);
            
 
