@@ -18,7 +18,7 @@ namespace ZenneLix.ViewModels
             using (DBContext db = new DBContext()) {
              // Newest first; users is copied into each result so it can be read after the context
              // is disposed.
-             return db.activitylogs.Include("users").Where(a => a.created_at >= fromDate && a.created_at <= toDate)
+             return db.activitylogs.Include("users").Where(a => a.created_at >= fromDate && a.created_at < toDate)
                       .Select(a => new ActivityViewModel
                       {
                           id = a.id,

@@ -38,10 +38,10 @@ namespace ZenneLix.ViewModels
             DateTime toDate = new DateTime(ends.Year, ends.Month, ends.Day).AddDays(1);
             using (DBContext _ctx = new DBContext())
             {
-                // The upper bound uses <=, so a movement stamped exactly at midnight after the end
-                // day is also included.
+                // The upper bound is exclusive, so a movement stamped at midnight after the end day
+                // belongs to the next day only.
                 return _ctx.movements.Include("users").
-                    Where(m => m.created_at >= fromDate && m.created_at <= toDate).
+                    Where(m => m.created_at >= fromDate && m.created_at < toDate).
                     Select(
                         m => new MovementViewModel
                         {

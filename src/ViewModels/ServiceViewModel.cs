@@ -81,8 +81,6 @@ namespace ZenneLix.ViewModels
             try
             {
                 using (DBContext _ctx = new DBContext()) {
-                    // cost_courtesy and created_at are not copied, so an update resets them to
-                    // their defaults.
                     services _service = new services()
                     {
                         id = this.id,
@@ -91,7 +89,9 @@ namespace ZenneLix.ViewModels
                         notes = this.notes,
                         cost_imss = this.cost_imss,
                         cost_tourist = this.cost_tourist,
+                        cost_courtesy = this.cost_courtesy,
                         is_active = this.is_active,
+                        created_at = this.created_at,
                         updated_at = DateTime.Now,
                     };
                     if (this.id == 0)

@@ -43,10 +43,9 @@ namespace ZenneLix.Views.Controls
 
         private void bnActualizar_Click(object sender, RoutedEventArgs e)
         {
-            // Filters are substring matches, so an empty combo text matches every row. User names
-            // are compared with Contains, so a short entry also matches longer names that include
-            // it.
-            logsFiltered = Log.GetBetween(dpDesde.SelectedDate, dpHasta.SelectedDate).Where(l => l.AuthUser.name.Contains(cbUser.Text)).Where(l => l.Type.Contains(cbTipo.Text)).ToList<Log>();
+            // An empty combo text matches every row. The user must be the one picked, not any
+            // whose name contains it; the type is a substring match.
+            logsFiltered = Log.GetBetween(dpDesde.SelectedDate, dpHasta.SelectedDate).Where(l => cbUser.Text == "" || l.AuthUser.name == cbUser.Text).Where(l => l.Type.Contains(cbTipo.Text)).ToList<Log>();
             dagEventos.ItemsSource = logsFiltered;
             lbStatus.Content = dagEventos.Items.Count.ToString() + " registros en éste filtro.";
         }
@@ -55,10 +54,11 @@ namespace ZenneLix.Views.Controls
         {
             DataTable dataTable = new DataTable();
 
+            Microsoft.Office.Interop.Excel.Application excelApp = null;
             try
             {
                 // Crear una instancia de Excel mediante COM
-                var excelApp = new Microsoft.Office.Interop.Excel.Application();
+                excelApp = new Microsoft.Office.Interop.Excel.Application();
 
                 // Add a new Excel Workbook.
                 excelApp.Workbooks.Add();
@@ -143,6 +143,7 @@ namespace ZenneLix.Views.Controls
             }
             catch
             {
+                excelApp?.Quit();
                 MessageBox.Show("No fue posible exportar el archivo", "Excel", MessageBoxButton.OK, MessageBoxImage.Error);
             }
 

@@ -50,15 +50,18 @@ namespace ZenneLix.Views.Controls
         private List<string> users = new List<string>();
 
         private void bnActualizar_Click(object sender, RoutedEventArgs e) {
+            if (!dpDesde.SelectedDate.HasValue || !dpHasta.SelectedDate.HasValue) {
+                System.Windows.MessageBox.Show("Debe indicar las fechas del filtro.");
+                return;
+            }
             movements = Movement.GetWithDate(dpDesde.SelectedDate.Value, dpHasta.SelectedDate.Value);
             // This starts as the same list, but each Where(...).ToList() builds a new one, so
             // movements keeps the full unfiltered set.
             filteredMovements = movements;
 
             if (cbUser.SelectedIndex != 0) {
-                // Contains matches substrings, so selecting one user also matches any user whose
-                // name contains it.
-                filteredMovements = filteredMovements.Where(m => m.username.Contains(cbUser.Text)).ToList();
+                // Only the movements of the user picked, not of any user whose name contains it.
+                filteredMovements = filteredMovements.Where(m => m.username == cbUser.Text).ToList();
             }
             if (cbTipo.SelectedIndex != 0) {
                 // The type filter is also a substring match on the selected text.
@@ -156,8 +159,9 @@ namespace ZenneLix.Views.Controls
 
         private void bnExcel_Click(object sender, RoutedEventArgs e) {
             DataTable dtCustomResults = new DataTable();
+            Microsoft.Office.Interop.Excel.Application xlexcel = null;
             try {
-                Microsoft.Office.Interop.Excel.Application xlexcel = new Microsoft.Office.Interop.Excel.Application();
+                xlexcel = new Microsoft.Office.Interop.Excel.Application();
                 Microsoft.Office.Interop.Excel.Workbook xlWorkBook = xlexcel.Workbooks.Add(Type.Missing);
                 Microsoft.Office.Interop.Excel.Worksheet xlWorkSheet = (Microsoft.Office.Interop.Excel.Worksheet)xlWorkBook.ActiveSheet;
                 dtCustomResults = ConvertToDataTable(filteredMovements);
@@ -209,6 +213,7 @@ namespace ZenneLix.Views.Controls
                 xlWorkBook.Close(Type.Missing, Type.Missing, Type.Missing);
                 xlexcel.Quit();
             } catch {
+                xlexcel?.Quit();
             }
         }
 

@@ -77,7 +77,7 @@ namespace ZenneLix.Views.Controls
                 {
                     if (activeCheckins[i].client.name.ToLower().Contains(tbBuscar.Text.ToLower()) ||
                         activeCheckins[i].reservation.id.ToString().Contains(tbBuscar.Text.ToLower()) ||
-                        activeCheckins[i].client.matricula.Contains(tbBuscar.Text.ToLower()))
+                        activeCheckins[i].client.matricula.ToLower().Contains(tbBuscar.Text.ToLower()))
                     {
                         activeCheckinsFiltered.Add(activeCheckins[i]);
                     }
@@ -133,6 +133,7 @@ namespace ZenneLix.Views.Controls
             gdServicios.Visibility = Visibility.Collapsed;
             
             dagActiveCheckins.IsEnabled = true;
+            tbBuscar.IsEnabled = true;
         }
         private void bnAgregar_Click(object sender, RoutedEventArgs e)
         {
@@ -159,9 +160,9 @@ namespace ZenneLix.Views.Controls
                     if (!fechaInicio.SelectedDate.HasValue || !fechaTermino.SelectedDate.HasValue)
                     {
                         MessageBox.Show("Verifica los datos ingresados: Fechas y cantidades deben estar correctas.", "Falta información", MessageBoxButton.OK, MessageBoxImage.Warning);
-                        // Each validation failure shows a message and then throws to leave the
-                        // handler; the empty catch ends the handler quietly.
-                        throw new Exception();
+                        // Each validation failure shows its message and leaves the handler; the
+                        // catch below reports any other error.
+                        return;
                     }
                     selectedService.quantity = int.Parse(txtBoxCantidad.Text);
                     selectedService.starts_at = fechaInicio.SelectedDate.Value;
@@ -192,7 +193,7 @@ namespace ZenneLix.Views.Controls
                         if (tableServices.Where(p => p.id.Equals(selectedService.id)).ToList().Count > 0)
                         {
                             MessageBox.Show("Solamente se puede tener un depósito por cuarto", "Depósito", MessageBoxButton.OK, MessageBoxImage.Warning);
-                            throw new Exception();
+                            return;
                         }
                     }
 
@@ -211,13 +212,16 @@ namespace ZenneLix.Views.Controls
                 else
                 {
                     MessageBox.Show("Verifica los datos ingresados: Fechas y cantidades deben estar correctas.", "Falta información", MessageBoxButton.OK, MessageBoxImage.Warning);
-                    throw new Exception();
+                    return;
                 }
 
                 cbTipoServicio.SelectedIndex = 0;
                 txtBoxCantidad.Text = "";
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show("No fue posible agregar el servicio: " + ex.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
         }
         private void bnImprimirCheckin_Click(object sender, RoutedEventArgs e)
         {
@@ -248,8 +252,9 @@ namespace ZenneLix.Views.Controls
                         txtBoxCantidad.Text = "";
                         fechaInicio.SelectedDate = null;
                         fechaTermino.SelectedDate = null;
-                        cbTipoServicio.SelectedItem = 0;
+                        cbTipoServicio.SelectedIndex = 0;
                         dagActiveCheckins.IsEnabled = true;
+                        tbBuscar.IsEnabled = true;
                         dagActiveCheckins.SelectedItem = null;
                     }
                 }
@@ -423,6 +428,9 @@ namespace ZenneLix.Views.Controls
                     break;
 
                 case "depósito":
+                    txtBoxCantidad.IsEnabled = true;
+                    txtBoxCantidad.Text = "";
+
                     fechaInicio.IsEnabled = false;
                     fechaTermino.IsEnabled = false;
                     fechaInicio.SelectedDate = DateTime.Today;
@@ -448,6 +456,8 @@ namespace ZenneLix.Views.Controls
                 if (addServicesToDB.Contains(selectedService))
                 {
                     addServicesToDB.Remove(selectedService);
+                    // The id goes too, so adding the service again makes a new row.
+                    previousServices.Remove(selectedService.id);
                     dgServicios.ItemsSource = null;
                     tableServices.Remove(selectedService);
                     dgServicios.ItemsSource = tableServices;
