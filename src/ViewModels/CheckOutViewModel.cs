@@ -26,9 +26,9 @@ namespace ZenneLix.ViewModels
             using (var contex = new DBContext())
             {
                 // Built from the date parts only, so any time of day is dropped. The filter below
-                // is an exact equality, so an ends_at value that carries a time of day never
-                // counts as today.
+                // takes every ends_at from today's midnight up to tomorrow's, whatever its time.
                 DateTime todaysDate = new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day);
+                DateTime tomorrow = todaysDate.AddDays(1);
 
                 // One joined row per check-in. Only check-ins whose reservation and client both
                 // exist appear.
@@ -52,7 +52,7 @@ namespace ZenneLix.ViewModels
                             ClientType = result.ClientType,
                             CheckInId = result.CheckInId
                         })
-                        .Where(x => x.EndsAt == todaysDate)
+                        .Where(x => x.EndsAt >= todaysDate && x.EndsAt < tomorrow)
                         .GroupBy(t => new { t.ReservationId })
                         .Select(x => new CheckOutViewModel()
                         {

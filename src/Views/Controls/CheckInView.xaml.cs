@@ -104,7 +104,7 @@ namespace ZenneLix.Views.Controls
                 {
                     if (checkinsFromNow[i].client.name.ToLower().Contains(txbBuscarCheckin.Text.ToLower())
                         || checkinsFromNow[i].reservation.id.ToString().Contains(txbBuscarCheckin.Text.ToLower())
-                        || checkinsFromNow[i].client.matricula.Contains(txbBuscarCheckin.Text.ToLower()))
+                        || checkinsFromNow[i].client.matricula.ToLower().Contains(txbBuscarCheckin.Text.ToLower()))
                     {
                         cks.Add(checkinsFromNow[i]);
                     }
@@ -192,24 +192,18 @@ namespace ZenneLix.Views.Controls
             txbAddress.Text = cliente.address;
             txbCity.Text = cliente.city;
             txbPostalCode.Text = cliente.postal_code;
+            // Both icons start gray, and each type the client has stored turns its own green.
+            icTarjeton.Foreground = icINE.Foreground = Brushes.Gray;
             foreach (Attachment item in selectedClient.attachments)
             {
                 if (item.Type == "Tarjeton")
                 {
                     icTarjeton.Foreground = Brushes.DarkGreen;
                 }
-                else
-                {
-                    icTarjeton.Foreground = Brushes.Gray;
-                }
 
                 if (item.Type == "INE")
                 {
                     icINE.Foreground = Brushes.DarkGreen;
-                }
-                else
-                {
-                    icINE.Foreground = Brushes.Gray;
                 }
 
             }
@@ -1147,7 +1141,7 @@ namespace ZenneLix.Views.Controls
                     try
                     {
                         // The old file is removed from the server before the new one is uploaded.
-                        // A failed delete still goes on to the upload.
+                        // A failed delete uploads nothing.
                         await toDelete.Delete();
                         selectedClient.attachments.Remove(toDelete);
                         icTarjeton.Foreground = Brushes.Gray;
@@ -1155,6 +1149,7 @@ namespace ZenneLix.Views.Controls
                     catch
                     {
                         MessageBox.Show("Error al eliminar archivo en el servidor");
+                        return;
                     }
                 }
                 else if(res == System.Windows.Forms.DialogResult.No)
@@ -1166,7 +1161,10 @@ namespace ZenneLix.Views.Controls
             {
                 System.Windows.Forms.OpenFileDialog openfileDialog = new System.Windows.Forms.OpenFileDialog();
                 openfileDialog.Filter = "Documento PDF|*.pdf|Imagenes (jpg, png)|*.jpg; *.png";
-                openfileDialog.ShowDialog();
+                if (openfileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                {
+                    return;
+                }
                 Attachment attachment = new Attachment()
                 {
                     FileName = openfileDialog.FileName,
@@ -1208,6 +1206,7 @@ namespace ZenneLix.Views.Controls
                     catch
                     {
                         MessageBox.Show("Error al eliminar archivo en el servidor");
+                        return;
                     }
                 }
                 else if (res == System.Windows.Forms.DialogResult.No)
@@ -1219,7 +1218,10 @@ namespace ZenneLix.Views.Controls
             {
                 System.Windows.Forms.OpenFileDialog openfileDialog = new System.Windows.Forms.OpenFileDialog();
                 openfileDialog.Filter = "Documento PDF|*.pdf|Imagenes (jpg, png)|*.jpg; *.png";
-                openfileDialog.ShowDialog();
+                if (openfileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                {
+                    return;
+                }
                 Attachment attachment = new Attachment()
                 {
                     FileName = openfileDialog.FileName,
@@ -1283,9 +1285,8 @@ namespace ZenneLix.Views.Controls
             {
                 // Cancellation covers every row of the reservation of the first room on the folio.
                 Checkin.cancelCheckins(checkins[0].reservation.id);
-                // Rooms are released right away only when the stay starts today. Only the day of
-                // the year is compared.
-                if (checkins[0].starts_at.DayOfYear == DateTime.Today.DayOfYear)
+                // Rooms are released right away only when the stay starts today.
+                if (checkins[0].starts_at.Date == DateTime.Today)
                 {
                     for (int i = 0; i < checkins.Count; i++)
                     {
@@ -1383,7 +1384,7 @@ namespace ZenneLix.Views.Controls
                 {
                     // Unfinished rows starting today become "Pagado", and later ones "Reservado
                     // Pagado". Rows already "terminado" keep their status.
-                    if (item.starts_at.DayOfYear == DateTime.Today.DayOfYear)
+                    if (item.starts_at.Date == DateTime.Today)
                     {
                         item.status = "Pagado";
                     }

@@ -164,14 +164,13 @@ namespace ZenneLix.Views.Controls
 
             for (int i = 0; i < activeCheckIns.Count; i++)
             {
-                // Matricula can be null, so it is matched only when present. Unlike the name, it
-                // is not lowercased, so typing upper-case letters that appear in it finds no
-                // match.
+                // Matricula can be null, so it is matched only when present. Like the name, it is
+                // lowercased, so the search ignores case.
                 if (activeCheckIns[i].Matricula != null)
                 {
                     if (activeCheckIns[i].ClientName.ToLower().Contains(tbBuscar.Text.ToLower()) ||
                         activeCheckIns[i].ReservationId.ToString().Contains(tbBuscar.Text.ToLower()) ||
-                        activeCheckIns[i].Matricula.Contains(tbBuscar.Text.ToLower()))
+                        activeCheckIns[i].Matricula.ToLower().Contains(tbBuscar.Text.ToLower()))
                     {
                         cks.Add(activeCheckIns[i]);
                     }

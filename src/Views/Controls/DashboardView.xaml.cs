@@ -168,7 +168,7 @@ namespace ZenneLix.Views.Controls
         void ShowServiceForm(bool toggle = true)
         {
             columnCheckoutServicio.Width = new GridLength(toggle ? 1 : 0, GridUnitType.Star);
-            bnShowServiceForm.Visibility = toggle ? Visibility.Hidden : Visibility.Visible;
+            bnShowServiceForm.Visibility = toggle || dagServicios.SelectedIndex < 0 ? Visibility.Hidden : Visibility.Visible;
             Grid.SetColumnSpan(gdServicios, toggle ? 3 : 2);
 
             gdMovimientos.Visibility = toggle ? Visibility.Collapsed : Visibility.Visible;
@@ -256,7 +256,8 @@ namespace ZenneLix.Views.Controls
 
         private void gdServicios_MouseEnter(object sender, MouseEventArgs e)
         {
-            bnShowServiceForm.Visibility = Visibility.Visible;
+            // The form needs a selected service, so the button shows only while one is selected.
+            bnShowServiceForm.Visibility = dagServicios.SelectedIndex > -1 ? Visibility.Visible : Visibility.Hidden;
         }
 
         private void bnMovimientos_Click(object sender, RoutedEventArgs e)
@@ -284,7 +285,7 @@ namespace ZenneLix.Views.Controls
                 // 250 refund is logged as -250.
                 int multiplier = rbDevolucion.IsChecked == true ? -1 : 1;
                 string tipo = rbDevolucion.IsChecked == true ? "Devolución" : "Cobro";
-                string description = "Ajuste por " + tipo + " a " + tbBuscar.Text;
+                string description = "Ajuste por " + tipo + " a " + movementClient.name;
                 // The amount is parsed twice: as double for the receipt and as int for the log and
                 // message. Input allows digits only, so both give the same whole number.
                 double calc_monto = double.Parse(tbMonto.Text);
@@ -371,7 +372,11 @@ namespace ZenneLix.Views.Controls
 
         private void dagCheckins_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            parentContext.DataContext = new CheckInView( ((DashboardEntradas)dagCheckins.SelectedItem).ClientName );
+            // A refresh clears the selection and leaves no item.
+            if (dagCheckins.SelectedItem is DashboardEntradas entrada)
+            {
+                parentContext.DataContext = new CheckInView(entrada.ClientName);
+            }
         }
 
         private void dagCheckouts_SelectionChanged(object sender, SelectionChangedEventArgs e)
