@@ -64,7 +64,7 @@ namespace ZenneLix.Views.Controls
                 filteredMovements = filteredMovements.Where(m => m.username == cbUser.Text).ToList();
             }
             if (cbTipo.SelectedIndex != 0) {
-                // The type filter is also a substring match on the selected text.
+                // The type filter is a substring match on the selected text.
                 filteredMovements = filteredMovements.Where(m => m.type.Contains(cbTipo.Text)).ToList();
             }
             if (cbQuitarDepositos.IsChecked.Value) {
