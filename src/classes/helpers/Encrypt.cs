@@ -11,15 +11,13 @@ namespace ZenneLix.classes.helpers
             SHA256 sha = SHA256.Create();
             ASCIIEncoding encoding = new ASCIIEncoding();
 
-            byte[] stream = null;
-
             StringBuilder sb = new StringBuilder();
 
-            stream = sha.ComputeHash(encoding.GetBytes(str));
+            byte[] hash = sha.ComputeHash(encoding.GetBytes(str));
 
-            for (int i=0;i<stream.Length;i++)
+            for (int i=0;i<hash.Length;i++)
             {
-                sb.AppendFormat("{0:x2}",stream[i]);
+                sb.AppendFormat("{0:x2}",hash[i]);
             }
             return sb.ToString();
         }
