@@ -18,7 +18,7 @@ namespace ZenneLix.Views
 
         public static User AuthUser;
 
-        public static int NotificationConut;
+        public static int NotificationCount;
 
         public MainWindow()
         {
@@ -26,7 +26,7 @@ namespace ZenneLix.Views
             DataContext = new DashboardView(this);
             authenticatedUser = User.AuthUser;
             AuthUser = authenticatedUser;
-            NotificationConut = 0;
+            NotificationCount = 0;
 
             sbiFecha.Content = DateTime.Today.ToString("dddd, d MMMM yyyy");
             sbiUsuario.Content = AuthUser.name + " (" + AuthUser.role + ")";
@@ -50,10 +50,10 @@ namespace ZenneLix.Views
                 sbiNotificaciones.Visibility = Visibility.Collapsed;
             }
             else{
-				NotificationConut = Log.GetNotificationCount();
-                if (NotificationConut > 0)
+				NotificationCount = Log.GetNotificationCount();
+                if (NotificationCount > 0)
                 {
-                    sbiNotificaciones.Content = string.Format("{0} notificacion(es).", NotificationConut);
+                    sbiNotificaciones.Content = string.Format("{0} notificacion(es).", NotificationCount);
                 }
                 else
                 {
@@ -64,7 +64,7 @@ namespace ZenneLix.Views
         
         private void Window_Activated(object sender, EventArgs e)
         {
-            sbiNotificaciones.Content = NotificationConut > 0 ? string.Format("{0} notificacion(es).", NotificationConut) : "";
+            sbiNotificaciones.Content = NotificationCount > 0 ? string.Format("{0} notificacion(es).", NotificationCount) : "";
         }
         
         private void bnMenu_Click(object sender, RoutedEventArgs e)

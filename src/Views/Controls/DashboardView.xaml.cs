@@ -88,7 +88,7 @@ namespace ZenneLix.Views.Controls
             // Only admins get the notification count refreshed when the view loads.
             if (MainWindow.AuthUser.IsAdmin)
             {
-                MainWindow.NotificationConut = Log.GetNotificationCount();
+                MainWindow.NotificationCount = Log.GetNotificationCount();
             }
         }
 
