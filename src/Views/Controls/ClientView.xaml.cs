@@ -102,7 +102,7 @@ namespace ZenneLix.Views.Controls
             // Attachments are loaded from the selected client each time the selection changes. The
             // icon colors then reflect what that client has stored.
             selectedClient.LoadAttachments();
-            foreach(Classes.General.Attachment attachment in selectedClient.attachments)
+            foreach(Attachment attachment in selectedClient.attachments)
             {
                 if(attachment.Type == "Tarjeton")
                 {
@@ -118,9 +118,6 @@ namespace ZenneLix.Views.Controls
         private void bnSeleccionarCte_Click(object sender, RoutedEventArgs e)
         {
             this.icTarjeton.Foreground = this.icINE.Foreground = Brushes.Gray;
-            selectedClient = new Client();
-            // The freshly created Client is replaced at once by the search grid's selected item.
-            // selectedClient ends up as whatever row the search grid holds.
             selectedClient = (Client)this.dagClientSearch.SelectedItem;
             this.DataContext = this.selectedClient;
             this.showClientType();
@@ -138,7 +135,7 @@ namespace ZenneLix.Views.Controls
             selectedClient.LoadAttachments();
             this.stpAdjuntar.Visibility = Visibility.Visible;
 
-            foreach (Classes.General.Attachment attachment in selectedClient.attachments)
+            foreach (Attachment attachment in selectedClient.attachments)
             {
                 if (attachment.Type == "Tarjeton")
                 {
@@ -173,7 +170,7 @@ namespace ZenneLix.Views.Controls
                 selectedClient.LoadAttachments();
                 this.stpAdjuntar.Visibility = Visibility.Visible;
 
-                foreach (Classes.General.Attachment attachment in selectedClient.attachments)
+                foreach (Attachment attachment in selectedClient.attachments)
                 {
                     if (attachment.Type == "Tarjeton")
                     {
@@ -305,7 +302,7 @@ namespace ZenneLix.Views.Controls
                         this.selectedClient.attachments.Remove(toDelete);
                         this.icINE.Foreground = Brushes.Gray;
                     }
-                    catch(Exception D)
+                    catch(Exception)
                     {
                         System.Windows.Forms.MessageBox.Show("Error al eliminar archivo en el servidor");
                         return;
@@ -347,7 +344,7 @@ namespace ZenneLix.Views.Controls
                 System.Windows.Forms.MessageBox.Show("Archivo guardado con éxito");
 
             }
-            catch(Exception E)
+            catch(Exception)
             {
                 System.Windows.Forms.MessageBox.Show("Error al subir archivo al servidor.");
             }
@@ -377,7 +374,7 @@ namespace ZenneLix.Views.Controls
                         this.selectedClient.attachments.Remove(toDelete);
                         this.icTarjeton.Foreground = Brushes.Gray;
                     }
-                    catch(Exception D)
+                    catch(Exception)
                     {
                         System.Windows.Forms.MessageBox.Show("Error al eliminar archivo en el servidor");
                         return;
@@ -412,7 +409,7 @@ namespace ZenneLix.Views.Controls
                 System.Windows.Forms.MessageBox.Show("Archivo guardado con éxito");
 
             }
-            catch(Exception E)
+            catch(Exception)
             {
                 System.Windows.Forms.MessageBox.Show("Error al subir archivo al servidor.");
             }
@@ -583,7 +580,7 @@ namespace ZenneLix.Views.Controls
             this.stpAdjuntar.Visibility = Visibility.Hidden;
         }
 
-        private void btnVerDocuemntos_Click(object sender, RoutedEventArgs e)
+        private void btnVerDocumentos_Click(object sender, RoutedEventArgs e)
         {
             if(selectedClient == null)
             {
@@ -595,7 +592,7 @@ namespace ZenneLix.Views.Controls
             // uploads made since.
             if (selectedClient.attachments.Count > 0)
             {
-                foreach (Classes.General.Attachment attachment in selectedClient.attachments)
+                foreach (Attachment attachment in selectedClient.attachments)
                 {
                     // Each attachment is opened by building a URL from the connection's attachment
                     // base, plus "images/", plus the file name. The system's default handler then
