@@ -1,25 +1,22 @@
 using ZenneLix.Classes.General;
 using ZenneLix.Classes.helpers;
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Markup;
 
-#nullable disable
 namespace ZenneLix.Views.Controls;
 
-public partial class UserView : UserControl, IComponentConnector
+public partial class UserView : UserControl
 {
   private User selectedUser;
 
   public UserView()
   {
     this.InitializeComponent();
-    this.cbTipo.ItemsSource = (System.Collections.IEnumerable) Setting.GetOption("USER_ROLE");
+    this.cbTipo.ItemsSource = Setting.GetOption("USER_ROLE");
     this.enableForm(false);
     this.resetForm();
   }
@@ -29,10 +26,10 @@ public partial class UserView : UserControl, IComponentConnector
     if (this.dagUsuarios.SelectedIndex > -1)
     {
       this.selectedUser = (User) this.dagUsuarios.SelectedItem;
-      this.DataContext = (object) this.selectedUser;
+      this.DataContext = this.selectedUser;
       // The role is matched by its displayed text against the USER_ROLE options.
       this.cbTipo.Text = this.selectedUser.role;
-      this.ckIsActive.IsChecked = new bool?(this.selectedUser.is_active);
+      this.ckIsActive.IsChecked = this.selectedUser.is_active;
       this.bnNuevo.Visibility = Visibility.Hidden;
       this.bnDelete.Visibility = Visibility.Visible;
       this.bnEditar.Visibility = Visibility.Visible;
@@ -50,10 +47,10 @@ public partial class UserView : UserControl, IComponentConnector
   private void bnBuscar_Click(object sender, RoutedEventArgs e)
   {
     this.boUserSearch.Visibility = Visibility.Visible;
-    this.dagUserSearch.ItemsSource = (System.Collections.IEnumerable) User.SearchByName(this.tbBuscar.Text);
+    this.dagUserSearch.ItemsSource = User.SearchByName(this.tbBuscar.Text);
     // Seleccionar stays disabled until the search returns rows and one of them is selected.
     this.bnSeleccionar.IsEnabled = this.dagUserSearch.Items.Count > 0 && this.dagUserSearch.SelectedIndex > -1;
-    this.bnSeleccionar.Content = this.dagUserSearch.Items.Count == 0 ? (object) "Sin resultados" : (object) "Seleccionar";
+    this.bnSeleccionar.Content = this.dagUserSearch.Items.Count == 0 ? "Sin resultados" : "Seleccionar";
   }
 
   private void dagUserSearch_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -64,9 +61,9 @@ public partial class UserView : UserControl, IComponentConnector
   private void bnSeleccionar_Click(object sender, RoutedEventArgs e)
   {
     this.selectedUser = (User) this.dagUserSearch.SelectedItem;
-    this.DataContext = (object) this.selectedUser;
+    this.DataContext = this.selectedUser;
     this.cbTipo.Text = this.selectedUser.role;
-    this.ckIsActive.IsChecked = new bool?(this.selectedUser.is_active);
+    this.ckIsActive.IsChecked = this.selectedUser.is_active;
     this.bnNuevo.Visibility = Visibility.Hidden;
     this.bnEditar.Visibility = Visibility.Visible;
     this.bnGuardar.Visibility = Visibility.Visible;
@@ -79,7 +76,7 @@ public partial class UserView : UserControl, IComponentConnector
     this.bnBuscar.IsEnabled = this.tbBuscar.Text.Length > 0;
     if (!this.bnBuscar.IsEnabled || e.Key != Key.Return)
       return;
-    this.bnBuscar_Click(sender, (RoutedEventArgs) e);
+    this.bnBuscar_Click(sender, e);
   }
 
   private void tbBuscar_GotFocus(object sender, RoutedEventArgs e)
@@ -115,21 +112,21 @@ public partial class UserView : UserControl, IComponentConnector
       this.selectedUser.role = this.cbTipo.Text;
       // The account is filled before validation. A failed check leaves these values on
       // selectedUser while the save is skipped.
-      this.selectedUser.password = this.tbPassword.Password.ToString();
+      this.selectedUser.password = this.tbPassword.Password;
       this.selectedUser.is_active = this.ckIsActive.IsChecked == true;
       // Validation throws on the first failed rule. The catch below shows its message, and Save is
       // never reached.
       this.ValidarUsuario();
       this.selectedUser.Save();
-      Log.Event(new int?(MainWindow.AuthUser.id), new int?(), new int?(), new int?(), "Registro Usuario", "Se actualizó el usuario " + this.selectedUser.name.ToString(), false);
-      int num = (int) MessageBox.Show("Información del cliente ha sido guardada exitosamente", "Atención", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+      Log.Event(MainWindow.AuthUser.id, null, null, null, "Registro Usuario", "Se actualizó el usuario " + this.selectedUser.name, false);
+      MessageBox.Show("Información del cliente ha sido guardada exitosamente", "Atención", MessageBoxButton.OK, MessageBoxImage.Asterisk);
       // Resetting after a successful save reloads the list from storage, so the saved account
       // appears.
-      this.bnCancelar_Click(sender, (RoutedEventArgs) e);
+      this.bnCancelar_Click(sender, e);
     }
     catch (Exception ex)
     {
-      int num = (int) MessageBox.Show(ex.Message, "Atención", MessageBoxButton.OK, MessageBoxImage.Hand);
+      MessageBox.Show(ex.Message, "Atención", MessageBoxButton.OK, MessageBoxImage.Hand);
     }
   }
 
@@ -157,7 +154,7 @@ public partial class UserView : UserControl, IComponentConnector
   {
     this.tbEmail.Text = this.tbPhone.Text = this.tbName.Text = this.tbUsername.Text = this.tbPasswordConfirm.Password = this.tbPassword.Password = "";
     this.cbTipo.SelectedIndex = -1;
-    this.ckIsActive.IsChecked = new bool?(true);
+    this.ckIsActive.IsChecked = true;
     this.bnNuevo.Visibility = Visibility.Visible;
     this.bnEditar.Visibility = this.bnGuardar.Visibility = Visibility.Hidden;
     // Clearing the selection raises dagUsuarios_SelectionChanged, which shows Nuevo and hides the
@@ -169,8 +166,8 @@ public partial class UserView : UserControl, IComponentConnector
     this.bnBuscar.IsEnabled = true;
     this.boUserSearch.Visibility = Visibility.Hidden;
     // Every reset queries all accounts again, and the title count reflects that fresh list.
-    this.dagUsuarios.ItemsSource = (System.Collections.IEnumerable) User.GetAll();
-    this.lblTitleHint.Content = (object) (this.dagUsuarios.Items.Count.ToString() + " Usuarios en la lista");
+    this.dagUsuarios.ItemsSource = User.GetAll();
+    this.lblTitleHint.Content = this.dagUsuarios.Items.Count.ToString() + " Usuarios en la lista";
   }
 
   private void ValidarUsuario()
@@ -186,7 +183,7 @@ public partial class UserView : UserControl, IComponentConnector
       // Logins are compared with ==, so the match is exact and case-sensitive. "Ana" and "ana"
       // count as different. The check runs only for new accounts because the login box is locked
       // while editing.
-      if (((IEnumerable<User>) User.GetAll()).Where<User>((Func<User, bool>) (u => u.username == this.selectedUser.username)).Count<User>() > 0)
+      if (User.GetAll().Where(u => u.username == this.selectedUser.username).Count() > 0)
       {
         this.tbUsername.Focus();
         throw new Exception("El nombre de usuario '" + this.selectedUser.username + "' ya existe, seleccione otro.");
@@ -231,11 +228,11 @@ public partial class UserView : UserControl, IComponentConnector
       if (MessageBox.Show("¿Esta seguro que quiere eliminar a " + this.selectedUser.name + " de su lista de usuarios?", "Advertencia", MessageBoxButton.YesNo, MessageBoxImage.Exclamation) != MessageBoxResult.Yes)
         return;
       this.selectedUser.Delete();
-      this.bnCancelar_Click(sender, (RoutedEventArgs) e);
+      this.bnCancelar_Click(sender, e);
     }
     catch (InvalidOperationException ex)
     {
-      int num = (int) MessageBox.Show("Hubo un error, intentelo de nuevo: " + ex.Message);
+      MessageBox.Show("Hubo un error, intentelo de nuevo: " + ex.Message);
     }
   }
 
