@@ -25,7 +25,7 @@ namespace ZenneLix.Views
                 ValidarCampos();
                 
                 string username = txtUsername.Text;
-                string password = txtPassword.Password.ToString();
+                string password = txtPassword.Password;
                 using (new WaitCursor())
                 {
                     using (MySqlConnection con = new MySqlConnection(Connection.GetConnectionString()))

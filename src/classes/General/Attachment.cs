@@ -36,26 +36,25 @@ namespace ZenneLix.Classes.General
                 {
                     // Only the part after the last backslash is kept, so a path such as C:\docs\Mi
                     // Foto (1).jpg becomes MiFoto1.jpg after filtering.
-                    string[] FileNamePath = FileName.Split('\\');
-                    StringBuilder SanitizedComponentNamespace = new StringBuilder();
+                    string[] pathParts = FileName.Split('\\');
+                    StringBuilder sanitizedName = new StringBuilder();
                     // Keeps only ASCII letters, digits, dots and underscores; spaces, accents and
                     // other characters are dropped, and a name made only of them becomes empty.
-                    foreach (char item in FileNamePath[FileNamePath.Length - 1])
+                    foreach (char item in pathParts[pathParts.Length - 1])
                     {
                         if ((item >= '0' && item <= '9')
                         || (item >= 'A' && item <= 'Z')
                         || (item >= 'a' && item <= 'z')
                         || (item == '.' || item == '_'))
                         {
-                            SanitizedComponentNamespace.Append(item);
+                            sanitizedName.Append(item);
                         }
                     }
                     // From here FileName holds the filtered name rather than the local path, so
                     // Upload is not repeatable on the same instance.
-                    FileName = SanitizedComponentNamespace.ToString();
+                    FileName = sanitizedName.ToString();
                     formData.Add(content, "avatar", FileName);
-                    HttpResponseMessage response;
-                    response = await client.PostAsync(Connection.GetAttachmentString() + "archive/", formData);
+                    HttpResponseMessage response = await client.PostAsync(Connection.GetAttachmentString() + "archive/", formData);
                     if (!response.IsSuccessStatusCode)
                     {
                         return null;
@@ -65,7 +64,7 @@ namespace ZenneLix.Classes.General
                     dynamic decoded = JObject.Parse(responseString);
                     // The database stores the name the server returned under data.name, not the
                     // name sent, so the server may rename the file.
-                    string bn = decoded.data.name;
+                    string storedName = decoded.data.name;
 
                     using (var conn = new MySqlConnection(Connection.GetConnectionString()))
                     {
@@ -73,7 +72,7 @@ namespace ZenneLix.Classes.General
                         var command = new MySqlDataAdapter("attachments_insert", conn) { SelectCommand = { CommandType = CommandType.StoredProcedure } };
                         command.SelectCommand.Parameters.AddWithValue("_client", ClientId);
                         command.SelectCommand.Parameters.AddWithValue("_type", Type);
-                        command.SelectCommand.Parameters.AddWithValue("_filename", bn);
+                        command.SelectCommand.Parameters.AddWithValue("_filename", storedName);
                         DataSet dataSet = new DataSet();
                         command.Fill(dataSet);
 
