@@ -73,10 +73,9 @@ namespace ZenneLix.ViewModels
         {
             using (DBContext _ctx = new DBContext())
             {
-                clients _client = new clients() { };
                 // Find returns null for an unknown id, and the property reads below then throw
                 // NullReferenceException instead of returning null.
-                _client = _ctx.clients.Find(id);
+                clients _client = _ctx.clients.Find(id);
 
                 return new ClientViewModel
                 {

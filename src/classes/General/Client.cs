@@ -36,7 +36,7 @@ namespace ZenneLix.Classes.General
         {
             get
             {
-                return string.IsNullOrEmpty(this.matricula) ? false : true;
+                return !string.IsNullOrEmpty(this.matricula);
             }
             set
             {
@@ -236,7 +236,7 @@ namespace ZenneLix.Classes.General
                     c.postal_code = row["postal_code"].ToString();
                     // Only the exact text "1" counts as blacklisted; any other value, including
                     // DBNull, reads as false.
-                    c.is_blacklisted = row["is_blacklisted"].ToString() == "1" ? true : false;
+                    c.is_blacklisted = row["is_blacklisted"].ToString() == "1";
                     c.notes = row["notes"].ToString();
 
                     clients.Add(c);
@@ -277,7 +277,7 @@ namespace ZenneLix.Classes.General
                     c.address = row["address"].ToString();
                     c.city = row["city"].ToString();
                     c.postal_code = row["postal_code"].ToString();
-                    c.is_blacklisted = row["is_blacklisted"].ToString() == "1" ? true : false;
+                    c.is_blacklisted = row["is_blacklisted"].ToString() == "1";
                     c.notes = row["notes"].ToString();
                 }
 
@@ -315,10 +315,9 @@ namespace ZenneLix.Classes.General
                     c.address = row["address"].ToString();
                     c.city = row["city"].ToString();
                     c.postal_code = row["postal_code"].ToString();
-                    c.is_blacklisted = row["is_blacklisted"].ToString() == "1" ? true : false;
+                    c.is_blacklisted = row["is_blacklisted"].ToString() == "1";
                     c.notes = row["notes"].ToString();
                     c.updated_at = (DateTime)row["updated_at"];
-                    var hasAttach = row["has_attach"].ToString() == "1" ? true : false;
 
                     clients.Add(c);
 
@@ -355,10 +354,9 @@ namespace ZenneLix.Classes.General
                     c.address = row["address"].ToString();
                     c.city = row["city"].ToString();
                     c.postal_code = row["postal_code"].ToString();
-                    c.is_blacklisted = row["is_blacklisted"].ToString() == "1" ? true : false;
+                    c.is_blacklisted = row["is_blacklisted"].ToString() == "1";
                     c.notes = row["notes"].ToString();
                     c.updated_at = (DateTime)row["updated_at"];
-                    var hasAttach = row["has_attach"].ToString() == "1" ? true : false;
 
                     clients.Add(c);
 

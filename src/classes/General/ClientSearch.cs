@@ -35,7 +35,7 @@ namespace ZenneLix.Classes.General
         {
             get
             {
-                return string.IsNullOrEmpty(this.matricula) ? false : true;
+                return !string.IsNullOrEmpty(this.matricula);
             }
             set
             {
@@ -92,7 +92,7 @@ namespace ZenneLix.Classes.General
                     c.address = row["address"].ToString();
                     c.city = row["city"].ToString();
                     c.postal_code = row["postal_code"].ToString();
-                    c.is_blacklisted = row["is_blacklisted"].ToString() == "1" ? true : false;
+                    c.is_blacklisted = row["is_blacklisted"].ToString() == "1";
                     c.notes = row["notes"].ToString();
 
                     clients.Add(c);
