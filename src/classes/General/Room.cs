@@ -31,7 +31,7 @@ namespace ZenneLix.Classes.General
             service = new Service();
         }
 
-        //Methos
+        //Methods
        public static List<Room> GetAll()
         {
             List<Room> items = new List<Room>();
