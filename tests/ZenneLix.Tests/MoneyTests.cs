@@ -31,7 +31,7 @@ namespace ZenneLix.Tests
             Assert.True(notice.IsNotification);
             Assert.True(today.IndexOf(notice) < today.IndexOf(plain));
 
-            notice.MarkasRead();
+            notice.MarkAsRead();
             Assert.Equal(before, Log.GetNotificationCount());
             Assert.Empty(Log.GetBetween(DateTime.Today.AddDays(-3), DateTime.Today.AddDays(-1)).Where(l => l.Description.StartsWith(text)));
         }

@@ -146,7 +146,7 @@ namespace ZenneLix.Tests
             iron.ends_at = Today;
             iron.quantity = 1;
             iron.currentCost = iron.cost_tourist;
-            Assert.True(iron.InsertCheckinSservice(stay.id, "Prestado"));
+            Assert.True(iron.InsertCheckinService(stay.id, "Prestado"));
             iron.quantity = 3;
             Assert.True(iron.UpdateCheckinService(stay.id, "Prestado"));
 

@@ -265,7 +265,7 @@ namespace ZenneLix.Views.Controls
             {
                 // selectedLog is set only by selecting a row. It may be null if nothing was
                 // selected, and then the error message is shown.
-                selectedLog.MarkasRead();
+                selectedLog.MarkAsRead();
                 rowFormulario.Height = new GridLength(0, GridUnitType.Pixel);
                 MessageBox.Show("Este mensaje fue manrcado como leido, ya no aparecerá como notificación", "Mensaje Leído", MessageBoxButton.OK, MessageBoxImage.Information);
                 resetForm();

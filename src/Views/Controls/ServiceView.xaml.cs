@@ -230,7 +230,7 @@ namespace ZenneLix.Views.Controls
                 bool success = true;
                 // The &= runs every insert and update even when one of them fails, so the result
                 // is true only if all of them succeed.
-                foreach (Service service in addServicesToDB) { success &= service.InsertCheckinSservice(selectedCheckIn.id, "Prestado"); }
+                foreach (Service service in addServicesToDB) { success &= service.InsertCheckinService(selectedCheckIn.id, "Prestado"); }
                 foreach (Service service in updateServiceToDB) { success &= service.UpdateCheckinService(selectedCheckIn.id, "Prestado"); }
 
                 if (success)

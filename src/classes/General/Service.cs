@@ -292,7 +292,7 @@ namespace ZenneLix.Classes.General
         /// Adds this service as a charged line on the given check-in, storing currentCost as the
         /// price actually charged. Any failure is swallowed and returns false.
         /// </summary>
-        public bool InsertCheckinSservice(int checkinId, string status)
+        public bool InsertCheckinService(int checkinId, string status)
         {
             try
             {

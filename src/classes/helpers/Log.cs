@@ -75,7 +75,7 @@ namespace ZenneLix.Classes.helpers
         /// </summary>
         public static List<Log> GetBetween(DateTime? startsAt, DateTime? endsAt)
         {
-            List<Log> value = new List<Log>();
+            List<Log> logs = new List<Log>();
 
             if (startsAt == null)
             {
@@ -117,11 +117,11 @@ namespace ZenneLix.Classes.helpers
                     // Amount is never read here, so it stays null on every Log this method
                     // returns.
                     log.CreatedAt = Convert.ToDateTime(row["created_at"]);
-                    value.Add(log);
+                    logs.Add(log);
                 }
             }
 
-            return value;
+            return logs;
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace ZenneLix.Classes.helpers
         /// <summary>
         /// Marks this entry as read, using its Id.
         /// </summary>
-        public void MarkasRead()
+        public void MarkAsRead()
         {
             using (MySqlConnection conn = new MySqlConnection(Connection.GetConnectionString()))
             {
