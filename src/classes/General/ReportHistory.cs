@@ -50,8 +50,8 @@ namespace ZenneLix.Classes.General
                     rh.Name = row["name"].ToString();
                     // Only the exact text "1" counts as true for these flags; any other value
                     // reads as false.
-                    rh.IsImss = row["is_imss"].ToString() == "1" ? true : false;
-                    rh.IsCourtesy = row["is_courtesy"].ToString() == "1" ? true : false;
+                    rh.IsImss = row["is_imss"].ToString() == "1";
+                    rh.IsCourtesy = row["is_courtesy"].ToString() == "1";
                     rh.RoomNumber = int.Parse(row["room_number"].ToString());
                     rh.Floor = int.Parse(row["floor"].ToString());
                     rh.StartDate = DateTime.Parse(row["starts_at"].ToString());

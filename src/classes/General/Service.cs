@@ -12,7 +12,7 @@ namespace ZenneLix.Classes.General
     /// </summary>
     public class Service
     {
-        //Propriedades
+        //Propiedades
         public int id { get; set; }
         public string name { get; set; }
         public string type { get; set; }
@@ -165,7 +165,7 @@ namespace ZenneLix.Classes.General
                     service.cost_tourist = (double)row["cost_tourist"];
                     // Only the text "1" counts as active. If the driver returns the column as a
                     // Boolean, its text is "True" and the service reads as inactive.
-                    service.is_active = row["is_active"].ToString() == "1" ? true : false;
+                    service.is_active = row["is_active"].ToString() == "1";
                     // A NULL updated_at throws here, because DBNull cannot be cast to DateTime.
                     service.updated_at = (DateTime)row["updated_at"];
 
@@ -207,7 +207,7 @@ namespace ZenneLix.Classes.General
                     service.cost_imss = (double)row["cost_imss"];
                     service.cost_courtesy = (double)row["cost_courtesy"];
                     service.cost_tourist = (double)row["cost_tourist"];
-                    service.is_active = row["is_active"].ToString() == "1" ? true : false;
+                    service.is_active = row["is_active"].ToString() == "1";
                     service.updated_at = (DateTime)row["updated_at"];
 
                     services.Add(service);
@@ -241,7 +241,7 @@ namespace ZenneLix.Classes.General
                     service.cost_imss = (double)row["cost_imss"];
                     service.cost_courtesy = (double)row["cost_courtesy"];
                     service.cost_tourist = (double)row["cost_tourist"];
-                    service.is_active = row["is_active"].ToString() == "1" ? true : false;
+                    service.is_active = row["is_active"].ToString() == "1";
                     service.updated_at = (DateTime)row["updated_at"];
 
                     services.Add(service);
@@ -390,7 +390,7 @@ namespace ZenneLix.Classes.General
                     service.cost_imss = (double)row["cost_imss"];
                     service.cost_courtesy = (double)row["cost_courtesy"];
                     service.cost_tourist = (double)row["cost_tourist"];
-                    service.is_active = row["is_active"].ToString() == "1" ? true : false;
+                    service.is_active = row["is_active"].ToString() == "1";
                     service.updated_at = (DateTime)row["updated_at"];
 
                     services.Add(service);

@@ -19,7 +19,7 @@ namespace ZenneLix.Classes.General
         public bool is_active { get; set; }
         public DateTime updated_at { get; set; }
 
-        #region><
+        #region Consultas
 
         /// <summary>
         /// A list is returned because the procedure may match more than one row for an option. The
@@ -54,7 +54,7 @@ namespace ZenneLix.Classes.General
                     set.default_value = row["default_value"].ToString();
                     // Only the text "1" counts as active, and a NULL updated_at throws on the
                     // cast, as in Service.
-                    set.is_active = row["is_active"].ToString() == "1" ? true : false;
+                    set.is_active = row["is_active"].ToString() == "1";
                     set.updated_at = (DateTime)row["updated_at"];
 
                     setting.Add(set);
@@ -77,7 +77,7 @@ namespace ZenneLix.Classes.General
 
         #endregion
 
-        #region<> 
+        #region Actualización
         /// <summary>
         /// Sends only the id and value to the procedure; changes to the other properties are not
         /// saved. Exceptions reach the caller.
