@@ -104,8 +104,8 @@ namespace ZenneLix.Views.Controls
 
                 // The list is loaded twice on purpose: servicesInDB keeps the baseline quantities
                 // while tableServices holds the rows that get edited and summed.
-                servicesInDB = Service.SearchByCheckinId(checkinSelected).ToList();
-                tableServices = Service.SearchByCheckinId(checkinSelected).ToList();
+                servicesInDB = Service.SearchByCheckinId(checkinSelected);
+                tableServices = Service.SearchByCheckinId(checkinSelected);
 
                 dgServicios.ItemsSource = tableServices;
 
@@ -115,7 +115,7 @@ namespace ZenneLix.Views.Controls
                 dagActiveCheckins.IsEnabled = false;
                 tbBuscar.IsEnabled = false;
 
-                // Ids already stored for this stay; ValidateExistance uses them to merge further
+                // Ids already stored for this stay; ValidateExistence uses them to merge further
                 // additions of the same service.
                 foreach (Service serv in tableServices)
                 {
@@ -197,7 +197,7 @@ namespace ZenneLix.Views.Controls
                         }
                     }
 
-                    ValidateExistance(selectedService);
+                    ValidateExistence(selectedService);
 
                     // Clearing ItemsSource before setting it again makes the grid read the changed
                     // list again; the list object stays the same.
@@ -323,7 +323,7 @@ namespace ZenneLix.Views.Controls
         /// insert when it is new this session. Otherwise the service becomes a new insert and its
         /// id is recorded.
         /// </summary>
-        private void ValidateExistance(Service service)
+        private void ValidateExistence(Service service)
         {
             if (previousServices.Contains(service.id))
             {   //Si ya lo había agregado previamente
@@ -350,10 +350,10 @@ namespace ZenneLix.Views.Controls
 
                 // A row added earlier in this session is still pending insert, so the merged
                 // object replaces it there and only one insert is made per id.
-                Service checki = addServicesToDB.Where(p => p.id.Equals(service.id)).FirstOrDefault();
-                if (checki != null)
+                Service pendingService = addServicesToDB.Where(p => p.id.Equals(service.id)).FirstOrDefault();
+                if (pendingService != null)
                 {
-                    addServicesToDB.Remove(checki);
+                    addServicesToDB.Remove(pendingService);
                     addServicesToDB.Add(service);
                 }               
             }
@@ -397,11 +397,11 @@ namespace ZenneLix.Views.Controls
           }
         private void cbTipoServicio_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ComboBox combito = sender as ComboBox;
+            ComboBox comboBox = sender as ComboBox;
             // Each service fixes its own quantity and dates: ironing is one unit for today, valet
             // parking is one unit for the whole stay, a deposit is for today with the quantity
             // entered, and any other service is entered freely.
-            switch ((combito.SelectedItem as Service).name.ToLower())
+            switch ((comboBox.SelectedItem as Service).name.ToLower())
             {
                 case "plancha":
                     txtBoxCantidad.IsEnabled = false;
@@ -489,10 +489,9 @@ namespace ZenneLix.Views.Controls
                 {
                     if (servicioUpdate.name == servicioExist.name && servicioUpdate.quantity != servicioExist.quantity)
                     {
-                        Service servicio = new Service();
                         // This points to the same object, so setting quantity below also changes
                         // the entry in updateServiceToDB.
-                        servicio = servicioUpdate;
+                        Service servicio = servicioUpdate;
                         servicio.quantity = servicioUpdate.quantity - servicioExist.quantity; // Cantidad nueva menos la que ya existe
                         movement.Add(servicio);
                         break;
