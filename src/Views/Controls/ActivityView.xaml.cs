@@ -45,14 +45,14 @@ namespace ZenneLix.Views.Controls
         {
             // An empty combo text matches every row. The user must be the one picked, not any
             // whose name contains it; the type is a substring match.
-            logsFiltered = Log.GetBetween(dpDesde.SelectedDate, dpHasta.SelectedDate).Where(l => cbUser.Text == "" || l.AuthUser.name == cbUser.Text).Where(l => l.Type.Contains(cbTipo.Text)).ToList<Log>();
+            logsFiltered = Log.GetBetween(dpDesde.SelectedDate, dpHasta.SelectedDate).Where(l => cbUser.Text == "" || l.AuthUser.name == cbUser.Text).Where(l => l.Type.Contains(cbTipo.Text)).ToList();
             dagEventos.ItemsSource = logsFiltered;
             lbStatus.Content = dagEventos.Items.Count.ToString() + " registros en éste filtro.";
         }
 
         private void btnExportar_Click(object sender, RoutedEventArgs e)
         {
-            DataTable dataTable = new DataTable();
+            DataTable dataTable;
 
             Microsoft.Office.Interop.Excel.Application excelApp = null;
             try
@@ -245,7 +245,7 @@ namespace ZenneLix.Views.Controls
 
             cbTipo.ItemsSource = logsList.OrderBy(l => l.Type).Select(l => l.Type).Distinct().ToList();
             // Users with the "Revisor" role and inactive users are left out of the filter list.
-            cbUser.ItemsSource = User.GetAll().OrderBy(u => u.username).Where(u => u.role != "Revisor" && u.is_active == true).Select(u => u.username).ToList<string>();
+            cbUser.ItemsSource = User.GetAll().OrderBy(u => u.username).Where(u => u.role != "Revisor" && u.is_active).Select(u => u.username).ToList();
 
             dagEventos.ItemsSource = logsList;
             lbStatus.Content = dagEventos.Items.Count.ToString() + " registros en la bitácora.";
@@ -301,7 +301,7 @@ namespace ZenneLix.Views.Controls
                 lbFecha.Content = string.Format("{0:dddd, dd MMMM yyyy}", selectedLog.CreatedAt);
                 lbUsuario.Content = "Usuario: " + selectedLog.AuthUser.name;
                 lbCliente.Content = "Cliente: " + selectedLog.Client.name;
-                txDescripcion.Text = selectedLog.Description.ToString();
+                txDescripcion.Text = selectedLog.Description;
                 // Marking as read is only offered for notification entries.
                 bnRead.IsEnabled = selectedLog.IsNotification;
             }

@@ -158,7 +158,7 @@ namespace ZenneLix.Views.Controls
         }
 
         private void bnExcel_Click(object sender, RoutedEventArgs e) {
-            DataTable dtCustomResults = new DataTable();
+            DataTable dtCustomResults;
             Microsoft.Office.Interop.Excel.Application xlexcel = null;
             try {
                 xlexcel = new Microsoft.Office.Interop.Excel.Application();

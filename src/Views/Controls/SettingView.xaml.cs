@@ -11,8 +11,8 @@ namespace ZenneLix.Views.Controls
     /// </summary>
     public partial class SettingView : UserControl
     {
-        private Classes.General.Service selectedService;
-        private Classes.General.Setting selectedSetting;
+        private Service selectedService;
+        private Setting selectedSetting;
         public SettingView()
         {
             InitializeComponent();
@@ -28,11 +28,10 @@ namespace ZenneLix.Views.Controls
             // the form keeps its last values then.
             if (dagServices.SelectedIndex > -1)
             {
-                selectedService = (ZenneLix.Classes.General.Service)dagServices.SelectedItem;
+                selectedService = (Service)dagServices.SelectedItem;
                 
                 tbNombre.Text       = selectedService.name;
-                // Calling ToString on notes throws if a service has no notes.
-                tbNotas.Text        = selectedService.notes.ToString();
+                tbNotas.Text        = selectedService.notes;
                 tbCostoImss.Text    = selectedService.cost_imss.ToString();
                 tbCostoTurista.Text = selectedService.cost_tourist.ToString();
                 tbCostoCortesia.Text    = selectedService.cost_courtesy.ToString();
@@ -57,7 +56,7 @@ namespace ZenneLix.Views.Controls
 
             if (dagSettings.SelectedIndex > -1)
             {
-                selectedSetting = (ZenneLix.Classes.General.Setting)dagSettings.SelectedItem;
+                selectedSetting = (Setting)dagSettings.SelectedItem;
                 tbValorOpcion.Text = selectedSetting.value;
 
                 bnEditarFormato.IsEnabled = true;
@@ -143,7 +142,7 @@ namespace ZenneLix.Views.Controls
 
                 // The log entry is written only after Save returns; if Save throws, the catch
                 // shows the message and nothing is logged.
-                ZenneLix.Classes.helpers.Log.Event(MainWindow.AuthUser.id, null, null, null, "Servicios", "Se actualizó la información del servicio " + selectedService.name, false);
+                Log.Event(MainWindow.AuthUser.id, null, null, null, "Servicios", "Se actualizó la información del servicio " + selectedService.name, false);
 
                 MessageBox.Show("Información del servicio ha sido guardada exitosamente", "Atención", MessageBoxButton.OK, MessageBoxImage.Asterisk);
 
@@ -247,7 +246,7 @@ namespace ZenneLix.Views.Controls
                 ValidarOpcion();
                 selectedSetting.value = tbValorOpcion.Text;
                 selectedSetting.Update();
-                ZenneLix.Classes.helpers.Log.Event(MainWindow.AuthUser.id, null, null, null, "Formato", "Se actualizó la información del formato " + selectedSetting.field_description + " a: " + selectedSetting.value, false);
+                Log.Event(MainWindow.AuthUser.id, null, null, null, "Formato", "Se actualizó la información del formato " + selectedSetting.field_description + " a: " + selectedSetting.value, false);
                 MessageBox.Show("Información del formato ha sido guardada exitosamente", "Atención", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 // Reusing the cancel handler reloads the grids and unlocks the options grid after
                 // a successful save.
