@@ -33,7 +33,7 @@ namespace ZenneLix.ViewModels
         {
             using (DBContext c = new DBContext())
             {
-                //Hacemos un join de los chekIns con reservaciones para acceder a los campos que queremos enseñar
+                //Hacemos un join de los checkIns con reservaciones para acceder a los campos que queremos enseñar
                 //El join se hace con los id
 
                 DateTime todaysDate = DateTime.Today; //Variable con la fecha de hoy
@@ -68,7 +68,7 @@ namespace ZenneLix.ViewModels
                         client => client.id,
                         (result, client) => new
                         {
-                            StartAt = result.StartAt, //Campo que enseñaremops
+                            StartAt = result.StartAt, //Campo que enseñaremos
                             EndsAt = result.EndsAt, //Campo que enseñaremos
                             ReservationId = result.ReservationId,
                             ClientName = client.name, //Nombre del cliente que se hospedará
@@ -85,7 +85,7 @@ namespace ZenneLix.ViewModels
                         ClientId = x.Select(y => y.ClientId).FirstOrDefault(),
                         ClientName = x.Select(y => y.ClientName).FirstOrDefault(),
                         ClientType = x.Select(y => y.clientType).FirstOrDefault() == 1 ? "IMSS" : "TURISTA",
-                        IsCourtesy = x.Select(y => y.isCourtesy).FirstOrDefault() == 1 ? true : false,
+                        IsCourtesy = x.Select(y => y.isCourtesy).FirstOrDefault() == 1,
                         StartsAt = (DateTime)x.Select(y => y.StartAt).FirstOrDefault(), //La llave lee un campo nullable, por lo cual le ponemos (datetime)
                         EndsAt = (DateTime)x.Select(y => y.EndsAt).FirstOrDefault(),
                         RoomCount = x.Count(y => y.ReservationId > 0),  //Cantidad de habitaciones reservadas
@@ -142,7 +142,7 @@ namespace ZenneLix.ViewModels
                         ClientId = x.Select(y => y.ClientId).FirstOrDefault(),
                         ClientName = x.Select(y => y.ClientName).FirstOrDefault(),
                         ClientType = x.Select(y => y.clientType).FirstOrDefault() == 1 ? "IMSS" : "TURISTA",
-                        IsCourtesy = x.Select(y => y.isCourtesy).FirstOrDefault() == 1 ? true : false,
+                        IsCourtesy = x.Select(y => y.isCourtesy).FirstOrDefault() == 1,
                         StartsAt = (DateTime)x.Select(y => y.StartAt).FirstOrDefault(),
                         EndsAt = (DateTime)x.Select(y => y.EndsAt).FirstOrDefault(),
                         RoomCount = x.Count(y => y.ReservationId > 0),

@@ -23,7 +23,7 @@ namespace ZenneLix.ViewModels
 
         public static List<CheckOutViewModel> GetGroupedCheckOuts()
         {
-            using (var contex = new DBContext())
+            using (var context = new DBContext())
             {
                 // Built from the date parts only, so any time of day is dropped. The filter below
                 // takes every ends_at from today's midnight up to tomorrow's, whatever its time.
@@ -32,13 +32,13 @@ namespace ZenneLix.ViewModels
 
                 // One joined row per check-in. Only check-ins whose reservation and client both
                 // exist appear.
-                var checkoutsToday = (from checkin in contex.checkins
-                                      join reservation in contex.reservations
+                var checkoutsToday = (from checkin in context.checkins
+                                      join reservation in context.reservations
                                       on checkin.reservation_id equals reservation.id
                                       select new {StartAt = checkin.starts_at, EndsAt = checkin.ends_at, ReservationId = reservation.id,
                                       IsCourtesy = reservation.is_courtesy, ClientId = reservation.client_id, ClientType = reservation.is_imss,
                                       CheckInId = checkin.id })
-                        .Join(contex.clients,
+                        .Join(context.clients,
                         result => result.ClientId,
                         client => client.id,
                         (result, client) => new
@@ -61,7 +61,7 @@ namespace ZenneLix.ViewModels
                             ClientId = x.FirstOrDefault().ClientId,
                             ClientName = x.FirstOrDefault().ClientName,
                             ClientType = (x.FirstOrDefault().ClientType == 1) ? "IMSS" : "TURISTA",
-                            IsCourtesy = (x.FirstOrDefault().IsCourtesy == 1) ? true : false,
+                            IsCourtesy = x.FirstOrDefault().IsCourtesy == 1,
                             StartsAt = x.FirstOrDefault().StartsAt,
                             EndsAt = x.FirstOrDefault().EndsAt,
                             RoomCount = x.Count(y => y.ReservationId > 0)

@@ -15,7 +15,7 @@ namespace ZenneLix.ViewModels
     {
         public double Days { get; set; }
 
-        public static List<CheckinServiceViewModel> getChekinServicesById(long id)
+        public static List<CheckinServiceViewModel> getCheckinServicesById(long id)
         {
             using(DBContext _db = new DBContext())
             {
@@ -56,16 +56,14 @@ namespace ZenneLix.ViewModels
 
                 // Fractional days: noon to noon the next day gives 1.0, noon to 6 PM gives 0.25; a
                 // negative result means the end precedes the start.
-                double dif = (ends_at - starts_at).TotalDays;
-                css.Days = dif;
+                css.Days = (ends_at - starts_at).TotalDays;
             }
             return lista;
         }
 
         public static double setDaysDifferenceFromDates(DateTime older, DateTime newer)
         {
-            double dif = (newer - older).TotalDays;
-            return dif;
+            return (newer - older).TotalDays;
         }
 
         //AÑADIR SERVICIOS

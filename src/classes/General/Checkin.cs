@@ -257,7 +257,7 @@ namespace ZenneLix.Classes.General
                         nCuartos = int.Parse(r["ncuartos"].ToString()),
                         cost = double.Parse(r["costo"].ToString()),
 
-                        status = r["CheckinStatus"].ToString() == null ? "" : r["CheckinStatus"].ToString(),
+                        status = r["CheckinStatus"].ToString(),
                         hasValetParking = Convert.ToBoolean(r["vp"]),
                         tieneDeposito = Convert.ToBoolean(r["cant_depositos"]),
                         Persons = int.Parse(r["persons"].ToString()),
@@ -307,7 +307,7 @@ namespace ZenneLix.Classes.General
                             matricula = r["matricula"].ToString()
                         },
                         nCuartos = int.Parse(r["ncuartos"].ToString()),
-                        status = r["CheckinStatus"].ToString() == null ? "" : r["CheckinStatus"].ToString(),
+                        status = r["CheckinStatus"].ToString(),
                         hasValetParking = Convert.ToBoolean(r["vp"]),
                         tieneDeposito = Convert.ToBoolean(r["cant_depositos"]),
                         Persons = int.Parse(r["persons"].ToString()),
