@@ -104,7 +104,7 @@ namespace ZenneLix.Classes.helpers
 
             foreach(Checkin checkin in checkins)
             {
-                if (checkin.hasValetParking == true)
+                if (checkin.hasValetParking)
                 {
                     CrearFormatoValetParking(document, client.name, checkin.room.room_number);
                 }
@@ -207,7 +207,7 @@ namespace ZenneLix.Classes.helpers
 
             foreach (Checkin checkin in checkins)
             {
-                if (checkin.hasValetParking == true)
+                if (checkin.hasValetParking)
                 {
                     CrearFormatoValetParking(document, client.name, checkin.room.room_number);
                 }
@@ -322,7 +322,7 @@ namespace ZenneLix.Classes.helpers
 
             foreach (Checkin checkin in checkins)
             {
-                if (checkin.hasValetParking == true)
+                if (checkin.hasValetParking)
                 {
                     CrearFormatoValetParking(document, client.name, checkin.room.room_number);
                 }
@@ -445,37 +445,37 @@ namespace ZenneLix.Classes.helpers
 
             string line = "";
             // Only the first setting returned is used. If the list is empty, this throws.
-            string temp = encabezados[0].ToString();
+            string headerText = encabezados[0].ToString();
 
-            List<string> encabezados2 = new List<string>();
+            List<string> lines = new List<string>();
 
-            for (int i = 0;i < temp.Length ; i++)
+            for (int i = 0;i < headerText.Length ; i++)
             {
                 
                 // Lines are assumed to end in "\r\n". On "\r", the current line is closed and the
                 // next character is skipped. For example, "A\r\nB" gives ["A", "B"]. A lone "\r"
                 // would also drop the character after it.
-                if (temp[i].ToString() == "\r")
+                if (headerText[i].ToString() == "\r")
                 {
-                    encabezados2.Add(line);
+                    lines.Add(line);
                     line = "";
                     i+=1;
                 }
                 else
                 {
-                    line += temp[i].ToString();
+                    line += headerText[i].ToString();
                 }
             }
             // The text after the last line break is kept. Text with no break at all gives one
             // line.
-            encabezados2.Add(line);
+            lines.Add(line);
 
 
             XFont title = new XFont("Arial", 12, XFontStyle.Bold);
 
-            foreach (string encabezado in encabezados2)
+            foreach (string encabezado in lines)
             {
-                gfx.DrawString(encabezado.ToString(), title, XBrushes.Black,
+                gfx.DrawString(encabezado, title, XBrushes.Black,
                     new XRect(0, PosY, page.Width, page.Height),
                     XStringFormats.TopCenter);
                 PosY +=  YnextPos;
@@ -488,17 +488,17 @@ namespace ZenneLix.Classes.helpers
         {
             XFont title = new XFont("Arial", 16, XFontStyle.Bold);
 
-            string q = _folio;
+            string paddedFolio = _folio;
             // The two-digit year prefix comes from the current clock, not from the fecha
             // parameter.
-            DateTime unixdate = DateTime.Now;
+            DateTime now = DateTime.Now;
             // Left-pads with zeros to 6 digits. For example, "42" becomes "000042". Longer folios
             // are printed unchanged.
-            for (int i=q.Length;i< 6; i++)
+            for (int i=paddedFolio.Length;i< 6; i++)
             {
-                q = "0" + q;
+                paddedFolio = "0" + paddedFolio;
             }
-            gfx.DrawString("Folio " + unixdate.ToString("yy") + "-" + q, title, XBrushes.Black,
+            gfx.DrawString("Folio " + now.ToString("yy") + "-" + paddedFolio, title, XBrushes.Black,
             new XRect(-20, 20, page.Width, page.Height),
             XStringFormats.TopRight);
             XFont date = new XFont("Arial", 10, XFontStyle.Regular);
@@ -867,8 +867,6 @@ namespace ZenneLix.Classes.helpers
             int YcurrentPos = 600;
             int YnextPos = 12;
 
-            var c = String.Format("{0:C}", subtotal);
-
            
             gfx.DrawString("Subtotal:        " + subtotal.ToString("C", culture), body, XBrushes.Black,
             new XRect(-50, YcurrentPos, page.Width, page.Height),
@@ -989,7 +987,7 @@ namespace ZenneLix.Classes.helpers
                 new XRect(20, YcurrentPos, page.Width, page.Height),
                 XStringFormats.TopLeft);
 
-                gfx.DrawString("___".ToString(), body, XBrushes.Black,
+                gfx.DrawString("___", body, XBrushes.Black,
                     new XRect(180, YcurrentPos, page.Width, page.Height),
                     XStringFormats.TopLeft);
                 gfx.DrawString("__________________________________________", body, XBrushes.Black,
@@ -1321,12 +1319,12 @@ namespace ZenneLix.Classes.helpers
                 texto = "Acepto cobro de $200 pesos por el concepto de auto adicional ";
             }
 
-            XFont body2 = new XFont("Arial", 10, XFontStyle.Regular);
+            XFont body = new XFont("Arial", 10, XFontStyle.Regular);
             XTextFormatter tf = new XTextFormatter(gfx);
             XRect responsiva = new XRect(20, 680, 560, 140);
             gfx.DrawRectangle(XBrushes.White, responsiva);
 
-            tf.DrawString(texto, body2, XBrushes.Black, responsiva, XStringFormats.TopLeft);
+            tf.DrawString(texto, body, XBrushes.Black, responsiva, XStringFormats.TopLeft);
         }
         /// <summary>
         /// Valet page. It has the header, a car diagram in the box from 50,120 to 550,520, the
@@ -1496,7 +1494,6 @@ namespace ZenneLix.Classes.helpers
 
             InsertarTablaCheckoutUnico(checkout, gfx, page);
 
-            List<Service> serviceDeposito = Service.SearchByName("Deposito");
             // modo 2 ignores the amount argument and lists only the deposit.
             InsertarConceptosCheckout(2, checkout.Cost, deposito, gfx, page);
 
@@ -1562,7 +1559,6 @@ namespace ZenneLix.Classes.helpers
 
             InsertarTablaCheckoutUnico(checkout, gfx, page);
 
-            List<Service> serviceDeposito = Service.SearchByName("Deposito");
             InsertarConceptosCheckout(1, cantidadRegresar, deposito, gfx, page);
 
             if (notas != "")
@@ -1728,21 +1724,21 @@ namespace ZenneLix.Classes.helpers
             InsertarInfoCliente(client, gfx, page);
 
             List<Service> deposito = Service.SearchByName("Deposito");
-            double precioDepostio = 0;
+            double precioDeposito = 0;
             if (client.isImss)
             {
-                precioDepostio = deposito[0].cost_imss;
+                precioDeposito = deposito[0].cost_imss;
             }
             else
             {
-                precioDepostio = deposito[0].cost_tourist;
+                precioDeposito = deposito[0].cost_tourist;
             }
 
             // Count × unit price. For example, 3 × 500 = 1500. This is the same figure
             // InsertarDetalleSoloDeposito prints in its row.
-            double CostoFinal = precioDepostio * cantidadDepositos;
+            double CostoFinal = precioDeposito * cantidadDepositos;
 
-            InsertarDetalleSoloDeposito(gfx, page, precioDepostio, cantidadDepositos);
+            InsertarDetalleSoloDeposito(gfx, page, precioDeposito, cantidadDepositos);
 
             if (notes != "")
             {
