@@ -367,7 +367,7 @@ namespace ZenneLix.Views.Controls
             boClientSearch.Visibility = Visibility.Visible;
             dagClientSearch.ItemsSource = clientList.Where(c => c.name.ToLower().Contains(tbBuscarCte.Text.ToLower())).ToList();
             // Selection is enabled only when results exist and a row is already selected.
-            bnSeleccionarCte.IsEnabled = (dagClientSearch.Items.Count > 0 && dagClientSearch.SelectedIndex > -1) ? true : false;
+            bnSeleccionarCte.IsEnabled = dagClientSearch.Items.Count > 0 && dagClientSearch.SelectedIndex > -1;
             bnSeleccionarCte.Content = (dagClientSearch.Items.Count == 0) ? "Sin resultados" : "Seleccionar";
         }
 
@@ -402,7 +402,7 @@ namespace ZenneLix.Views.Controls
 
         private void bnGuardarCte_Click(object sender, RoutedEventArgs e)
         {
-            if (!ValidarInfoCliete())
+            if (!ValidarInfoCliente())
             {
                 MessageBox.Show("Información de cliente no valida, favor de verificar los datos.", "Error", MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
@@ -450,7 +450,7 @@ namespace ZenneLix.Views.Controls
             bnNuevoCte.Visibility = Visibility.Hidden;
         }
 
-        private bool ValidarInfoCliete()
+        private bool ValidarInfoCliente()
         {
             // A worker client needs a matrícula. Every client needs a name of at least 3
             // characters and a phone number.
@@ -603,7 +603,7 @@ namespace ZenneLix.Views.Controls
                 rowHabitacion.Height = GridLength.Auto;
 
                 dagHabitaciones.ItemsSource = checkins;
-                cbRevision.ItemsSource = User.GetAll().Where(u => u.role == "Revisor" && u.is_active == true);
+                cbRevision.ItemsSource = User.GetAll().Where(u => u.role == "Revisor" && u.is_active);
                 cbRevision.SelectedIndex = 0;
                 roomControlsEnable(false);
             }
@@ -963,7 +963,7 @@ namespace ZenneLix.Views.Controls
                             // refund, logged as a negative movement, below zero is an extra
                             // charge. The receipt prints the absolute amount.
                             string opcion = (diferenciaCosto > 0) ? "Devolución" : "Cobro";
-                            bool resta = (diferenciaCosto > 0) ? true : false;
+                            bool resta = diferenciaCosto > 0;
                             string description = opcion + " por cambio de habitación";
                             Log.Movement(MainWindow.AuthUser.id, checkins[0].id, opcion, description, -diferenciaCosto);
                             Log.Event(MainWindow.AuthUser.id, selectedClient.id, checkins[0].id, null, opcion, "Cambio de habitación", true);
@@ -1133,10 +1133,8 @@ namespace ZenneLix.Views.Controls
             Attachment toDelete = selectedClient.HasAttachment("Tarjeton");
             if (toDelete != null)
             {
-                // MessageBoxResult is cast to the Windows Forms DialogResult. Yes and No have the
-                // same numeric values in both enums.
-                System.Windows.Forms.DialogResult res = (System.Windows.Forms.DialogResult) MessageBox.Show("Este cliente ya tiene un archivo guardado ¿quiere eliminar el archivo actual y reemplazarlo?", "Some Title", MessageBoxButton.YesNo);
-                if (res == System.Windows.Forms.DialogResult.Yes)
+                MessageBoxResult res = MessageBox.Show("Este cliente ya tiene un archivo guardado ¿quiere eliminar el archivo actual y reemplazarlo?", "Some Title", MessageBoxButton.YesNo);
+                if (res == MessageBoxResult.Yes)
                 {
                     try
                     {
@@ -1152,7 +1150,7 @@ namespace ZenneLix.Views.Controls
                         return;
                     }
                 }
-                else if(res == System.Windows.Forms.DialogResult.No)
+                else if(res == MessageBoxResult.No)
                 {
                     return;
                 }
@@ -1194,8 +1192,8 @@ namespace ZenneLix.Views.Controls
             Attachment toDelete = selectedClient.HasAttachment("INE");
             if (toDelete != null)
             {
-                System.Windows.Forms.DialogResult res = (System.Windows.Forms.DialogResult)MessageBox.Show("Este cliente ya tiene un archivo guardado ¿quiere eliminar el archivo actual y reemplazarlo?", "Some Title", MessageBoxButton.YesNo);
-                if (res == System.Windows.Forms.DialogResult.Yes)
+                MessageBoxResult res = MessageBox.Show("Este cliente ya tiene un archivo guardado ¿quiere eliminar el archivo actual y reemplazarlo?", "Some Title", MessageBoxButton.YesNo);
+                if (res == MessageBoxResult.Yes)
                 {
                     try
                     {
@@ -1209,7 +1207,7 @@ namespace ZenneLix.Views.Controls
                         return;
                     }
                 }
-                else if (res == System.Windows.Forms.DialogResult.No)
+                else if (res == MessageBoxResult.No)
                 {
                     return;
                 }
