@@ -23,7 +23,7 @@ namespace ZenneLix.Views.Controls
         int DaysDiff;
         int costoRegresar;
         int regresarTotal;
-        int DEPOSIT_AMOUNT = 200;
+        int depositAmount = 200;
 
 
         public CheckOutView()
@@ -106,19 +106,19 @@ namespace ZenneLix.Views.Controls
 
                 // Replaces the initial 200 with the deposit recorded for this check-in;
                 // ValidarSalida caps the typed deposit refund at this value.
-                DEPOSIT_AMOUNT = Checkout.GetCheckinDepositById(selectedOut.CheckInId);
+                depositAmount = Checkout.GetCheckinDepositById(selectedOut.CheckInId);
 
-                tbMontoDeposito.Text = DEPOSIT_AMOUNT.ToString();
+                tbMontoDeposito.Text = depositAmount.ToString();
                 // With no deposit the amount box is hidden, leaving "0" in it so saving still
                 // parses and validates.
-                if (DEPOSIT_AMOUNT == 0)
+                if (depositAmount == 0)
                 {
-                    txReturnDeposit.Text = $"- Depósito recibido por esta habitación es de ${DEPOSIT_AMOUNT:N}";
+                    txReturnDeposit.Text = $"- Depósito recibido por esta habitación es de ${depositAmount:N}";
                     tbMontoDeposito.Visibility = Visibility.Collapsed;
                 }
                 else
                 {
-                    txReturnDeposit.Text = $"- Depósito recibido por esta habitación es de ${DEPOSIT_AMOUNT}, indique la cantidad a regresar:";
+                    txReturnDeposit.Text = $"- Depósito recibido por esta habitación es de ${depositAmount}, indique la cantidad a regresar:";
                     tbMontoDeposito.Visibility = Visibility.Visible;
                 }
 
@@ -132,7 +132,7 @@ namespace ZenneLix.Views.Controls
                     costoRegresar = (int)(selectedOut.Cost * DaysDiff);
                     // The suggested total adds the full deposit to the nightly refund, e.g. 1350 +
                     // 200 = 1550. The field is recomputed from the typed amounts on LostFocus.
-                    regresarTotal = costoRegresar + DEPOSIT_AMOUNT;
+                    regresarTotal = costoRegresar + depositAmount;
                     rowSalidaAntes.Height = (costoRegresar == 0 ? new GridLength(0, GridUnitType.Pixel) : new GridLength(1, GridUnitType.Auto));
                     rowRegresarTotal.Height = (regresarTotal == 0 ? new GridLength(0, GridUnitType.Pixel) : new GridLength(1, GridUnitType.Auto));
                     tbMontoRegresar.Text = costoRegresar.ToString();
@@ -332,11 +332,11 @@ namespace ZenneLix.Views.Controls
 
             // Runs on every save, so an empty deposit box throws a parse error here before
             // anything is written.
-            if (int.Parse(tbMontoDeposito.Text) > DEPOSIT_AMOUNT)
+            if (int.Parse(tbMontoDeposito.Text) > depositAmount)
             {
-                tbMontoDeposito.Text = DEPOSIT_AMOUNT.ToString();
+                tbMontoDeposito.Text = depositAmount.ToString();
                 tbMontoDeposito.Focus();
-                throw new Exception($"El monto del depósito a regresar no debe ser mayor a ${DEPOSIT_AMOUNT:N}");
+                throw new Exception($"El monto del depósito a regresar no debe ser mayor a ${depositAmount:N}");
             }
 
             if (cbRevision.Text == "")

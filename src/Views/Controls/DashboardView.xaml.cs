@@ -211,7 +211,7 @@ namespace ZenneLix.Views.Controls
 
         private void bnBuscar_Click(object sender, RoutedEventArgs e)
         {
-            using (new classes.helpers.WaitCursor())
+            using (new WaitCursor())
             {
                 boClientSearch.Visibility = Visibility.Visible;
                 dagClientSearch.ItemsSource = ClientSearch.ByName(tbBuscar.Text);
@@ -296,7 +296,7 @@ namespace ZenneLix.Views.Controls
                 // printed.
                 string showNote = tbNotasAjuste.Text;
 
-                Log.Movement(MainWindow.AuthUser.id, null, tipo, description, multiplier * int.Parse(tbMonto.Text.ToString()));
+                Log.Movement(MainWindow.AuthUser.id, null, tipo, description, multiplier * int.Parse(tbMonto.Text));
                 Log.Event(MainWindow.AuthUser.id, movementClient.id, null, null, tipo, description + ": " + tbNotasAjuste.Text, true);
                 dagMovimientos.ItemsSource = DashboardMovimientos.GetToday();
                 MessageBox.Show(string.Format("{0} realizado por ${1:N} ha sido guardado!", tipo, int.Parse(tbMonto.Text)), "Ajuste", MessageBoxButton.OK, MessageBoxImage.Information);
@@ -341,7 +341,7 @@ namespace ZenneLix.Views.Controls
             {
                 throw new Exception("Debe indicar si desea hacer un cobro o una devolución");
             }
-            else if (int.Parse(tbMonto.Text.ToString()) < 1)
+            else if (int.Parse(tbMonto.Text) < 1)
             {
                 tbMonto.Focus();
                 throw new Exception("Debe indicar una cantidad válida y mayor a cero");
