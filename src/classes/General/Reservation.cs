@@ -23,7 +23,7 @@ namespace ZenneLix.Classes.General
         /// </summary>
         public static DateTime GetCreatedAt(int folio) 
         {
-            DateTime date = new DateTime();
+            DateTime date;
             using (var cnn = new MySqlConnection(Connection.GetConnectionString()))
             {
                 cnn.Open();
